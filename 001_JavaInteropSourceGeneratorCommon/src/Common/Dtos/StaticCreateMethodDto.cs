@@ -1,0 +1,5 @@
+using Microsoft.CodeAnalysis.CSharp;
+
+namespace JavaInterop.SourceGenerator.Common.Dtos;
+
+public record struct StaticCreateMethodDto(EquatableArrayOfValueTypes<SyntaxKind> Modifiers, string MethodName);

@@ -1,0 +1,6 @@
+using JavaInterop.SourceGenerator.Common.Dtos;
+
+namespace JavaInterop.SourceGenerator.Dtos
+{
+    internal record struct InterfaceImplementation(string CsharpInterfaceFullTypeName, ProxyTypeIdentifier TypeImplementingInterface);
+}

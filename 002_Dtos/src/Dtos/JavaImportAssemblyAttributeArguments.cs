@@ -1,0 +1,5 @@
+using JavaInterop.Common.Attributes;
+
+namespace JavaInterop.SourceGenerator.Dtos;
+
+internal record JavaImportAssemblyAttributeArguments(JniPanamaUsageOption JniPanamaUsageOption);

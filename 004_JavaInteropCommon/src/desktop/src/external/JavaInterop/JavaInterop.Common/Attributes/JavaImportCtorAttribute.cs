@@ -1,0 +1,6 @@
+namespace JavaInterop.Common.Attributes;
+
+[AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
+public class JavaImportCtorAttribute : Attribute
+{
+}

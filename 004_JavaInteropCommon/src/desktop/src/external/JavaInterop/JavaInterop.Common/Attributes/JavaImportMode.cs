@@ -1,0 +1,7 @@
+namespace JavaInterop.Common.Attributes;
+
+public enum JavaImportMode
+{
+    AnnotatedOnly,
+    Declared,
+}

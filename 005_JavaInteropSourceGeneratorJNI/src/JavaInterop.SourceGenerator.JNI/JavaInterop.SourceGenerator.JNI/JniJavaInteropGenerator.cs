@@ -1,0 +1,184 @@
+using JavaInterop.SourceGenerator.Common;
+using JavaInterop.SourceGenerator.Common.Dtos;
+using JavaInterop.SourceGenerator.Common.Extensions;
+using JavaInterop.SourceGenerator.Common.Helpers;
+using JavaInterop.SourceGenerator.Common.Interfaces;
+using JavaInterop.SourceGenerator.JNI.Generators;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp.Syntax;
+using static System.Net.Mime.MediaTypeNames;
+
+namespace JavaInterop.SourceGenerator.JNI;
+
+public static partial class JniJavaInteropGenerator
+{
+    public static StatementSyntax[] GenerateBodyOfStaticCtor(JavaStaticClassDto classDto)
+    {
+        List<StatementSyntax> statements = new();
+        var initClassStatement = SyntaxFactory.ExpressionStatement(SyntaxFactory.AssignmentExpression(
+                SyntaxKind.SimpleAssignmentExpression,
+                SyntaxFactory.IdentifierName(JniNames.Fields.JavaTypeField),
+                SyntaxFactory.ObjectCreationExpression(SyntaxFactory.ParseTypeName(JniNames.Types.JavaType),
+                    SyntaxFactory.ArgumentList(
+                        SyntaxFactory.SingletonSeparatedList(SyntaxFactory.Argument(
+                            SyntaxFactory.LiteralExpression(SyntaxKind.StringLiteralExpression, SyntaxFactory.Literal(
+                                classDto.ProxyTypeIndentifier.JavaFullTypeName.Replace('.', '/')
+                            )))))
+                )));
+        statements.Add(initClassStatement);
+        if (classDto is JavaInstanceClassDto instanceClassDto)
+        {
+            var ctoFieldsInitializations = CtorGenerator.GenerateJniCtorFieldsiInitializations(instanceClassDto.Ctors.GetArray())
+                .Select(ass => SyntaxFactory.ExpressionStatement(ass)).ToList();
+            statements.AddRange(ctoFieldsInitializations);
+        }
+        return statements.ToArray();
+    }
+
+    public static MemberDeclarationSyntax[] GenerateClassPreambule(JavaStaticClassDto classDto)
+    {
+        List<MemberDeclarationSyntax> preambule = new(2);
+        preambule.Add(GenerateJavaTypeField());
+        preambule.Add(GenerateGetJavaTypeNameProperty(classDto));
+        if (classDto is JavaInstanceClassDto instanceClassDto)
+        {
+            preambule.AddRange(GenerateJavaObjectProperty());
+            var utilityCtors = CtorGenerator.GenerateUtilityCtors(instanceClassDto);
+            preambule.AddRange(utilityCtors);
+        }
+        return preambule.ToArray();
+    }
+
+    public static MemberDeclarationSyntax[] GenerateCtor(JavaProxyCtorDto ctorDto, string nonQualifiedCsharpTypeName)
+    {
+        var ctorField = JniHandleFieldGenerator.GenerateJniCtorField(ctorDto);
+        var ctor = CtorGenerator.GenerateCtorDeclaration(ctorDto, nonQualifiedCsharpTypeName);
+        var ctorGenerationMethod = CtorGenerator.GenerateCtorCreateMethod(ctorDto, nonQualifiedCsharpTypeName);
+
+        return new MemberDeclarationSyntax[] { ctorField, ctor, ctorGenerationMethod };
+    }
+
+    static MethodDeclarationSyntax GenerateGetJavaTypeMethod(ProxyTypeIdentifier proxyTypeIdentifier)
+    {
+        return SyntaxFactory.MethodDeclaration(SyntaxFactory.IdentifierName(JniNames.Types.JavaType), $"GetJavaType")
+             .WithModifiers(SyntaxFactory.TokenList(SyntaxFactory.Token(SyntaxKind.StaticKeyword)))
+             .WithAttributeLists(CodeGenHelpers.GenerateEditorBrowsableNeverAttribute())
+             .WithExplicitInterfaceSpecifier(SyntaxFactory.ExplicitInterfaceSpecifier(
+                    CodeGenHelpers.GenerateSimpleGenericName(JniNames.Types.IJavaProxy, proxyTypeIdentifier.CsharpFullTypeName)))
+             .WithParameterList(SyntaxFactory.ParameterList(
+                 SyntaxFactory.SingletonSeparatedList(SyntaxFactory.Parameter(
+                     SyntaxFactory.Identifier(JniNames.Params.Marker))
+                     .WithType(SyntaxFactory.IdentifierName(JniNames.Types.JniInternalMarker)))))
+             .WithBody(SyntaxFactory.Block(
+                 SyntaxFactory.SingletonList((StatementSyntax)SyntaxFactory.ReturnStatement(SyntaxFactory.IdentifierName(JniNames.Fields.JavaTypeField)))));
+    }
+
+    static PropertyDeclarationSyntax GenerateGetJavaTypeNameProperty(JavaStaticClassDto classDto)
+    {
+        bool isStaticProxy = classDto.GetType() == typeof(JavaStaticClassDto);
+        var modifiers = new List<SyntaxToken>(2)
+        {
+            SyntaxFactory.Token(SyntaxKind.PublicKeyword),
+            SyntaxFactory.Token(SyntaxKind.StaticKeyword)
+        };
+        if (!isStaticProxy)
+        {
+            modifiers.Add(SyntaxFactory.Token(SyntaxKind.NewKeyword));
+        }
+        return SyntaxFactory.PropertyDeclaration(SyntaxFactory.PredefinedType(SyntaxFactory.Token(SyntaxKind.StringKeyword)), $"{JniNames.Fields.JavaTypeName}")
+             .WithModifiers(SyntaxFactory.TokenList(modifiers))
+             .WithExpressionBody(SyntaxFactory.ArrowExpressionClause(
+                 SyntaxFactory.MemberAccessExpression(SyntaxKind.SimpleMemberAccessExpression,
+                     SyntaxFactory.IdentifierName(JniNames.Fields.JavaTypeField),
+                     SyntaxFactory.IdentifierName(JniNames.Fields.TypeName))))
+             .WithSemicolonToken(SyntaxFactory.Token(SyntaxKind.SemicolonToken));
+    }
+
+    public static MemberDeclarationSyntax[] GenerateMethod(JavaImportMethodDto methodDto, bool shouldGenerateField = true)
+    {
+        List<MemberDeclarationSyntax> members = new List<MemberDeclarationSyntax>();
+        if (shouldGenerateField)
+        {
+            var lazyMethodIdFieldDeclaration = JniHandleFieldGenerator.GenerateLazyJniMethodHandleField(methodDto);
+            members.Add(lazyMethodIdFieldDeclaration);
+        }
+        var methodDeclaration = MethodProxyGenerator.GenerateMethodProxy(methodDto);
+        members.Add(methodDeclaration);
+        return members.ToArray();
+    }
+
+    public static BaseListSyntax GenerateJniBaseList(JavaInstanceClassDto classDto)
+    {
+        var baseTypeSyntax = SyntaxFactory.SimpleBaseType(
+            SyntaxFactory.GenericName(SyntaxFactory.Identifier(JniNames.Types.IJavaProxy))
+            .WithTypeArgumentList(SyntaxFactory.TypeArgumentList(
+                SyntaxFactory.SingletonSeparatedList((TypeSyntax)SyntaxFactory.IdentifierName(classDto.CsharpNonQualifiedTypeName)))));
+
+        if (!classDto.InheritsDirectlySystemObject)
+        {
+            return SyntaxFactory.BaseList(SyntaxFactory.SingletonSeparatedList<BaseTypeSyntax>(baseTypeSyntax));
+        }
+
+        var javaLangObjectBaseType = SyntaxFactory.SimpleBaseType(SyntaxFactory.IdentifierName(JniNames.Types.JavaLangObjectProxy));
+        return SyntaxFactory.BaseList(SyntaxFactory.SeparatedList<BaseTypeSyntax>(new SyntaxNodeOrToken[] {
+                javaLangObjectBaseType,
+                SyntaxFactory.Token(SyntaxKind.CommaToken),
+                baseTypeSyntax}));
+    }
+
+    public static ClassDeclarationSyntax GenerateInstaceClassProxy(JavaInstanceClassDto typeDto)
+    {
+        var privateCtor = SyntaxFactory.ConstructorDeclaration(typeDto.CsharpNonQualifiedTypeName)
+           .WithModifiers(SyntaxFactory.TokenList(SyntaxFactory.Token(SyntaxKind.StaticKeyword)))
+           .WithBody(SyntaxFactory.Block(GenerateBodyOfStaticCtor(typeDto)));
+
+        var preambule = GenerateClassPreambule(typeDto);
+        var members = new List<MemberDeclarationSyntax>(1 + preambule.Length);
+        members.AddRange(preambule);
+        members.Add(GenerateGetJavaTypeMethod(typeDto.ProxyTypeIndentifier));
+        HashSet<string> existingMethods = new(StringComparer.Ordinal);
+        foreach(var method in typeDto.JavaImportMethods)
+        {
+            bool shouldGenerateField = existingMethods.Add(method.MarshalledJavaName);
+            var methodMembers = GenerateMethod(method, shouldGenerateField);
+            members.AddRange(methodMembers);
+        }
+        foreach (var ctor in typeDto.Ctors)
+        {
+            members.AddRange(GenerateCtor(ctor, typeDto.CsharpNonQualifiedTypeName));
+        }
+        return SyntaxFactory.ClassDeclaration(SyntaxFactory.Identifier(typeDto.CsharpNonQualifiedTypeName))
+            .WithModifiers(typeDto.Modifiers.GetArray().ToSyntaxTokenList())
+            .WithBaseList(GenerateJniBaseList(typeDto))
+            .AddMembers(privateCtor)
+            .AddMembers(members.ToArray());
+    }
+
+    public static InterfaceDeclarationSyntax GenerateInterfaceProxy(JavaInterfaceDto interfaceDto)
+    {
+        return SyntaxFactory.InterfaceDeclaration(SyntaxFactory.Identifier(interfaceDto.CsharpNonQualifiedTypeName))
+            .WithModifiers(interfaceDto.Modifiers.GetArray().ToSyntaxTokenList())
+            .WithBaseList(SyntaxFactory.BaseList(
+                SyntaxFactory.SingletonSeparatedList((BaseTypeSyntax)SyntaxFactory.SimpleBaseType(SyntaxFactory.GenericName(SyntaxFactory.Identifier(JniNames.Types.IJavaInterface))
+                .WithTypeArgumentList(SyntaxFactory.TypeArgumentList(
+                    SyntaxFactory.SingletonSeparatedList((TypeSyntax)SyntaxFactory.IdentifierName(interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName))))))))
+
+            .AddMembers(InterfaceGenerator.GenerateImpletationsDictionary(interfaceDto))
+            .AddMembers(InterfaceGenerator.GenerateJavaTypeField(interfaceDto))
+            .AddMembers(InterfaceGenerator.GenerateDefaultInterfaceImplementationField(interfaceDto))
+            .AddMembers(GenerateGetJavaTypeMethod(interfaceDto.ProxyTypeIndentifier))
+            .AddMembers(InterfaceGenerator.GenerateGetProxyTypeRecordMethod(interfaceDto))
+            .AddMembers(InterfaceGenerator.GenerateCreateProxyInstanceMethod(interfaceDto))
+            .AddMembers(InterfaceGenerator.CreateCreateProxyInstanceForInterfaceMethod(interfaceDto));
+    }
+
+    public static ClassDeclarationSyntax GenerateInterfaceDefaultImplementation(JavaInterfaceDto interfaceDto, JavaInstanceClassDto defaultInterfaceClassProxyDto)
+    {
+        return GenerateInstaceClassProxy(defaultInterfaceClassProxyDto).AddBaseListTypes(
+            SyntaxFactory.SimpleBaseType(SyntaxFactory.IdentifierName("global::" + interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName)));
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace JavaInterop.JNI.JNITypes
+{
+    unsafe public struct JniLocalRef
+    {
+        internal JniLocalRef(IntPtr handle) { _handle = handle; }
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        internal bool IsDefault => _handle == IntPtr.Zero;
+
+        internal IntPtr _handle;
+    }
+
+    unsafe internal struct JniClassLocalRef
+    {
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public bool IsDefault => _handle == IntPtr.Zero;
+        public static explicit operator JniLocalRef(JniClassLocalRef typedRef)
+        {
+            var localRef = new JniLocalRef(typedRef._handle);
+            typedRef._handle = IntPtr.Zero;
+            return localRef;
+        }
+        internal IntPtr _handle;
+    }
+
+    unsafe internal struct JniThrowableLocalRef
+    {
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public bool IsDefault => _handle == IntPtr.Zero;
+        public static explicit operator JniLocalRef(JniThrowableLocalRef typedRef)
+        {
+            var localRef = new JniLocalRef(typedRef._handle);
+            typedRef._handle = IntPtr.Zero;
+            return localRef;
+        }
+        internal IntPtr _handle;
+    }
+
+    unsafe internal struct JniObjectLocalRef
+    {
+        public JniObjectLocalRef(IntPtr handle) { _handle = handle; }
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public bool IsDefault => _handle == IntPtr.Zero;
+        public static explicit operator JniLocalRef(JniObjectLocalRef typedRef)
+        {
+            var localRef = new JniLocalRef(typedRef._handle);
+            typedRef._handle = IntPtr.Zero;
+            return localRef;
+        }
+
+        internal IntPtr _handle;
+    }
+
+    unsafe internal struct JniStringLocalRef
+    {
+        public JniStringLocalRef(IntPtr handle) { _handle = handle; }
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public bool IsDefault => _handle == IntPtr.Zero;
+        public static explicit operator JniLocalRef(JniStringLocalRef typedRef)
+        {
+            var localRef = new JniLocalRef(typedRef._handle);
+            typedRef._handle = IntPtr.Zero;
+            return localRef;
+        }
+
+        internal IntPtr _handle;
+    }
+
+    unsafe internal struct JniObjectArrrayLocalRef
+    {
+        public JniObjectArrrayLocalRef(IntPtr handle) { _handle = handle; }
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public bool IsDefault => _handle == IntPtr.Zero;
+        public static explicit operator JniLocalRef(JniObjectArrrayLocalRef typedRef)
+        {
+            var localRef = new JniLocalRef(typedRef._handle);
+            typedRef._handle = IntPtr.Zero;
+            return localRef;
+        }
+
+        internal IntPtr _handle;
+    }
+
+    unsafe internal struct JniArrayLocalRef<TElem>
+    {
+        public JniArrayLocalRef(IntPtr handle) { _handle = handle; }
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public bool IsDefault => _handle == IntPtr.Zero;
+        public static explicit operator JniLocalRef(JniArrayLocalRef<TElem> typedRef)
+        {
+            var localRef = new JniLocalRef(typedRef._handle);
+            typedRef._handle = IntPtr.Zero;
+            return localRef;
+        }
+
+        internal IntPtr _handle;
+    }
+}  // JniTypes
