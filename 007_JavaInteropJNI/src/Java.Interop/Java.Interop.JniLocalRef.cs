@@ -6,16 +6,22 @@ namespace JavaInterop.JNI.JNITypes
     unsafe public struct JniLocalRef
     {
         internal JniLocalRef(IntPtr handle) { _handle = handle; }
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        internal bool IsDefault => _handle == IntPtr.Zero;
+        internal bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
 
         internal IntPtr _handle;
     }
 
     unsafe internal struct JniClassLocalRef
     {
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
         public static explicit operator JniLocalRef(JniClassLocalRef typedRef)
         {
             var localRef = new JniLocalRef(typedRef._handle);
@@ -27,8 +33,11 @@ namespace JavaInterop.JNI.JNITypes
 
     unsafe internal struct JniThrowableLocalRef
     {
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
         public static explicit operator JniLocalRef(JniThrowableLocalRef typedRef)
         {
             var localRef = new JniLocalRef(typedRef._handle);
@@ -41,8 +50,11 @@ namespace JavaInterop.JNI.JNITypes
     unsafe internal struct JniObjectLocalRef
     {
         public JniObjectLocalRef(IntPtr handle) { _handle = handle; }
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
         public static explicit operator JniLocalRef(JniObjectLocalRef typedRef)
         {
             var localRef = new JniLocalRef(typedRef._handle);
@@ -56,8 +68,11 @@ namespace JavaInterop.JNI.JNITypes
     unsafe internal struct JniStringLocalRef
     {
         public JniStringLocalRef(IntPtr handle) { _handle = handle; }
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
         public static explicit operator JniLocalRef(JniStringLocalRef typedRef)
         {
             var localRef = new JniLocalRef(typedRef._handle);
@@ -71,8 +86,11 @@ namespace JavaInterop.JNI.JNITypes
     unsafe internal struct JniObjectArrrayLocalRef
     {
         public JniObjectArrrayLocalRef(IntPtr handle) { _handle = handle; }
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
         public static explicit operator JniLocalRef(JniObjectArrrayLocalRef typedRef)
         {
             var localRef = new JniLocalRef(typedRef._handle);
@@ -86,8 +104,11 @@ namespace JavaInterop.JNI.JNITypes
     unsafe internal struct JniArrayLocalRef<TElem>
     {
         public JniArrayLocalRef(IntPtr handle) { _handle = handle; }
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
         public static explicit operator JniLocalRef(JniArrayLocalRef<TElem> typedRef)
         {
             var localRef = new JniLocalRef(typedRef._handle);

@@ -12,8 +12,11 @@ namespace JavaInterop.JNI.JNITypes
     internal unsafe struct JniGlobalRef
     {
         internal JniGlobalRef(IntPtr handle) { _handle = handle; }
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        internal bool IsDefault => _handle == IntPtr.Zero;
+        internal bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
 
         internal IntPtr _handle;
     }
@@ -29,8 +32,11 @@ namespace JavaInterop.JNI.JNITypes
             _handle = handle;
         }
 
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
 
         internal IntPtr _handle;
     }
@@ -40,8 +46,11 @@ namespace JavaInterop.JNI.JNITypes
     [EditorBrowsable(EditorBrowsableState.Never)]
     unsafe public struct JniStaticMethod
     {
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
 
         IntPtr _handle;
     }
@@ -51,8 +60,11 @@ namespace JavaInterop.JNI.JNITypes
     [EditorBrowsable(EditorBrowsableState.Never)]
     unsafe public struct JniMethod
     {
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
 
         IntPtr _handle;
     }
@@ -62,8 +74,11 @@ namespace JavaInterop.JNI.JNITypes
     [EditorBrowsable(EditorBrowsableState.Never)]
     unsafe public struct JniField
     {
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
 
         IntPtr _handle;
     }
@@ -73,8 +88,11 @@ namespace JavaInterop.JNI.JNITypes
     [EditorBrowsable(EditorBrowsableState.Never)]
     unsafe public struct JniStaticField
     {
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _handle == IntPtr.Zero;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _handle == IntPtr.Zero;
+        }
 
         IntPtr _handle;
     }

@@ -12,8 +12,11 @@ namespace JavaInterop.JNI.JNITypes
     {
         public static JniValue Null => default;
 
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsDefault => _double == 0;
+        public bool IsDefault
+        {
+            [MethodImpl(MethodImplOptions.AggressiveInlining)]
+            get => _double == 0;
+        }
 
         public JniValue(bool value)
         {

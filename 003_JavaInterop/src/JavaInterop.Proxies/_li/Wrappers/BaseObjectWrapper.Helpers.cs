@@ -7,6 +7,7 @@ using JavaInterop.JNI.Java;
 using JavaInterop.JNI.Java.Proxies;
 using JavaInterop.JNI.JNITypes;
 using JavaInterop.JNI.JavaTypes;
+using JavaInterop.JNI.Java.JavaTypes;
 
 namespace JavaInterop.Proxies.Wrappers
 {

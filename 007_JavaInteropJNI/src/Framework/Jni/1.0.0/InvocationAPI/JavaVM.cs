@@ -287,7 +287,7 @@ public static partial class JavaVM
         initArgs.version = (int)JNIVersion.JNI_VERSION_1_8;
         initArgs.options = options;
         initArgs.nOptions = optionsList.Count;
-        initArgs.ignoreUnrecognized = (byte)JNIBoolean.JNI_TRUE;
+        initArgs.ignoreUnrecognized = (byte)JNIBool.JNI_TRUE;
         IntPtr[] pointers = new IntPtr[optionsList.Count];
         for (int i = 0; i < optionsList.Count; i++)
         {

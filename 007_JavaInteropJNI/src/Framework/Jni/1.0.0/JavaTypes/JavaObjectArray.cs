@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using JavaInterop.JNI.Java;
 using JavaInterop.JNI.Java.JavaTypes;
 using JavaInterop.JNI.JNITypes;
-using JavaInterop.JNI.Processing;
 using JavaInterop.JNI.SafeHandles;
 namespace JavaInterop.JNI.JavaTypes;
 /// <summary>
@@ -13,7 +12,7 @@ internal class JavaObjectArray<TElementProxy> : JavaObject
     where TElementProxy : IJavaProxy<TElementProxy>
 {
     private readonly JniObjectArraySafeHandle _arrayInstance;
-    private static readonly JavaType _arrayElementType = TElementProxy.Metadata.JavaType;
+    private static readonly JavaType _arrayElementType = TElementProxy.GetJavaType(JniInternalMarker.Instance);
     private int? _lenght;
     public int Lenght
     {

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using JavaInterop.JNI.Processing;
 using JavaInterop.JNI.SafeHandles;
 using JavaInterop.JNI.Extensions;
 using JavaInterop.JNI.Java.JavaTypes;

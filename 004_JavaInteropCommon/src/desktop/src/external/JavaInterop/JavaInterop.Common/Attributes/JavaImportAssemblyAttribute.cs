@@ -10,9 +10,3 @@ public class JavaImportAssemblyAttribute : Attribute
         JniPanamaUsage = jniPanamaUsage;
     }
 }
-
-public enum JniPanamaUsageOption
-{
-    Jni,
-    Panama,
-}

@@ -4,4 +4,5 @@ public enum JavaImportMode
 {
     AnnotatedOnly,
     Declared,
+    NonStaticOnly,
 }

@@ -1,0 +1,7 @@
+namespace JavaInterop.Common.Attributes;
+
+public enum JniPanamaUsageOption
+{
+    Jni,
+    Panama,
+}
