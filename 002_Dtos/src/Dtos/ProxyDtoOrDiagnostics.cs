@@ -19,7 +19,7 @@ namespace JavaInterop.SourceGenerator.Dtos
         internal static ProxyDtoOrDiagnostics Empty()
             => new(null, Array.Empty<Diagnostic>());
 
-        internal static ProxyDtoOrDiagnostics FromDiagnostics(Diagnostic[] diagnostics)
+        internal static ProxyDtoOrDiagnostics FromDiagnostics(params Diagnostic[] diagnostics)
             => new(null, diagnostics);
 
         internal static ProxyDtoOrDiagnostics FromProxyAndDiagnostics(bool proxyTypeIsValid, JavaProxyTypeDto proxyClassDto, List<Diagnostic> diagnostics)

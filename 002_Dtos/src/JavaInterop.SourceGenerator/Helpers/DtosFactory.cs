@@ -81,7 +81,7 @@ internal static class DtosFactory
         return new ProxyTypeIdentifier(CodeGenTypeHelpers.ResolveJavaFullTypeName(javaTypeName, typeSymbol), typeSymbol.ToDisplayString());
     }
 
-    internal static JavaImportMethodDto BuildJavaImportMethodDto(IMethodSymbol methodSymbol, MethodDeclarationSyntax methodSyntax, JavaImportAttributeArguments javaImportAttributeArgs, JniPanamaUsageOption jniPanamaUsageOption, bool isInterfaceMethod)
+    internal static JavaImportMethodDto BuildJavaImportMethodDto(this IMethodSymbol methodSymbol, MethodDeclarationSyntax methodSyntax, JavaImportAttributeArguments javaImportAttributeArgs, JniPanamaUsageOption jniPanamaUsageOption, bool isInterfaceMethod)
     {
         var effectiveJavaMethodName = javaImportAttributeArgs.JavaMethodName ?? CommonNames.FirstLetterToLower(methodSyntax.Identifier.ValueText.TryStripProxy());
 
@@ -112,7 +112,7 @@ internal static class DtosFactory
         return CodeGenTypeHelpers.BuildTypeDto(typeSymbol);
     }
 
-    internal static JavaProxyCtorDto BuildJavaProxyCtorDto(IMethodSymbol createMethodSymbol, MethodDeclarationSyntax createMethodSyntax)
+    internal static JavaProxyCtorDto BuildJavaProxyCtorDto(this IMethodSymbol createMethodSymbol, MethodDeclarationSyntax createMethodSyntax)
     {
         var staticCreateMethodDetails =
             new StaticCreateMethodDto(

@@ -258,7 +258,7 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
                 }
             }
 
-            var typeSymbol = DtosFactory.BuildJavaInterfaceDto(classSymbol, syntaxNode, methodList.ToArray(), fullJavaTypeName: interfaceArgs.JavaFullTypeName);
+            var typeSymbol = DtosFactory.BuildJavaInterfaceDto(classSymbol, syntaxNode, methodList.ToArray(), javaTypeName: interfaceArgs.JavaFullTypeName);
             return ProxyDtoOrDiagnostics.FromProxyAndDiagnostics(isValidProxy, typeSymbol, diags);
         }
         else if (unboundAttribute.IsSemanticalySameAttribute(Names._javaImportAttributeFullName) || unboundAttribute.IsSemanticalySameAttribute(Names._javaImportCtorAttributeFullName))
@@ -313,17 +313,17 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
         {
             switch (methodDto.MethodGenerationMode)
             {
-                case MethodGenerationMode.Jni:
+                case MethodGenerationMode.JniOnly:
                     var hasOverloadedJniMethod = jniMethodDeclarationNames.Add(methodDto.MarshalledJavaName);
                     var methodMarshallingSyntax = JniJavaInteropGenerator.GenerateMethod(methodDto, hasOverloadedJniMethod);
                     classBody.AddRange(methodMarshallingSyntax);
                     break;
-                case MethodGenerationMode.Panama:
+                case MethodGenerationMode.PanamaOnly:
                     var hasOverloadedPanamaMethod = panamaMethodDeclarationNames.Add(methodDto.MarshalledJavaName);
                     var methodSyntax = PanamaJavaInteropGenerator.GenerateMethod(methodDto, hasOverloadedPanamaMethod);
                     classBody.AddRange(methodSyntax);
                     break;
-                case MethodGenerationMode.Either:
+                case MethodGenerationMode.PanamaAndJni:
                     throw new NotImplementedException($"Panama/JNI runtime dispatch not implemented yet.");
             }
         }

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JavaInterop.SourceGenerator.Common.CodeAnalysisHelpers;
-using JavaInterop.SourceGenerator.Common.Contexts;
 using JavaInterop.SourceGenerator.Common.Dtos;
 using JavaInterop.SourceGenerator.Common.Extensions;
 using JavaInterop.SourceGenerator.Common.Helpers;
-using JavaInterop.SourceGenerator.Common.Os;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;

@@ -2,7 +2,6 @@ using JavaInterop.SourceGenerator.Common;
 using JavaInterop.SourceGenerator.Common.Dtos;
 using JavaInterop.SourceGenerator.Common.Extensions;
 using JavaInterop.SourceGenerator.Common.Helpers;
-using JavaInterop.SourceGenerator.Common.Interfaces;
 using JavaInterop.SourceGenerator.JNI.Generators;
 using System;
 using System.Collections.Generic;
@@ -27,7 +26,7 @@ public static partial class JniJavaInteropGenerator
                         SyntaxFactory.SingletonSeparatedList(SyntaxFactory.Argument(
                             SyntaxFactory.LiteralExpression(SyntaxKind.StringLiteralExpression, SyntaxFactory.Literal(
                                 classDto.ProxyTypeIndentifier.JavaFullTypeName.Replace('.', '/')
-                            )))))
+                            ))))), null
                 )));
         statements.Add(initClassStatement);
         if (classDto is JavaInstanceClassDto instanceClassDto)

@@ -13,9 +13,9 @@ namespace JavaInterop.SourceGenerator.JNI
             typeDto.Type switch
             {
                 JavaInteropType.Void => "Void",
-                JavaInteropType.Boolean => "Boolean",
+                JavaInteropType.Bool => "Boolean",
                 JavaInteropType.Char => "Char",
-                JavaInteropType.Byte => "Byte",
+                JavaInteropType.SignedByte => "Byte",
                 JavaInteropType.Short => "Short",
                 JavaInteropType.Int => "Int",
                 JavaInteropType.Long => "Long",

@@ -85,10 +85,10 @@ namespace JavaInterop.SourceGenerator.Helpers
             if (javaInteropType.IsPrimitiveType())
                 return new ParameterOrReturnTypeDto(javaInteropType, csharpType, new PrimitiveTypeMetadata());
 
-            if (javaInteropType == JavaInteropType.JavaArrayOfPrimitives)
+            if (javaInteropType == JavaInteropType.PrimitiveTypeArrayProxy)
                 return new ParameterOrReturnTypeDto(javaInteropType, csharpType, ResolvePrimitiveArrayMetadata(typeSymbol));
             
-            if (javaInteropType == JavaInteropType.JavaArrayOfObjects)
+            if (javaInteropType == JavaInteropType.ObjectArrayProxy)
                 return new ParameterOrReturnTypeDto(javaInteropType, csharpType, ResolveObjectArrayMetadata(typeSymbol));
             
             var javaFullTypeName = DetermineJavaFullTypeNameOfNonArrayType(javaInteropType, typeSymbol);
@@ -102,24 +102,24 @@ namespace JavaInterop.SourceGenerator.Helpers
             if (typeSymbol.SpecialType == SpecialType.None)
             {
                 if (typeSymbol.IsObjectProxy())
-                    return JavaInteropType.JavaObject;
+                    return JavaInteropType.ObjectProxy;
 
                 if (typeSymbol.IsStringProxy())
-                    return JavaInteropType.JavaString;
+                    return JavaInteropType.StringProxy;
 
                 if (typeSymbol.IsPrimitiveArrayProxyType())
-                    return JavaInteropType.JavaArrayOfPrimitives;
+                    return JavaInteropType.PrimitiveTypeArrayProxy;
 
                 if (typeSymbol.IsObjectArrayProxy())
-                    return JavaInteropType.JavaArrayOfObjects;
+                    return JavaInteropType.ObjectArrayProxy;
             }
 
             var javaTypeArgumentType = typeSymbol.SpecialType switch
             {
-                SpecialType.System_Boolean => JavaInteropType.PrimitiveBoolean,
+                SpecialType.System_Boolean => JavaInteropType.Bool,
                 SpecialType.System_Char => JavaInteropType.Char,
                 // must be sbyte
-                SpecialType.System_SByte => JavaInteropType.Byte,
+                SpecialType.System_SByte => JavaInteropType.SignedByte,
                 // must be short
                 SpecialType.System_Int16 => JavaInteropType.Short,
                 // must be int
@@ -128,15 +128,15 @@ namespace JavaInterop.SourceGenerator.Helpers
                 SpecialType.System_Int64 => JavaInteropType.Long,
                 SpecialType.System_Single => JavaInteropType.Float,
                 SpecialType.System_Double => JavaInteropType.Double,
-                SpecialType.System_String => JavaInteropType.String,
+                SpecialType.System_String => JavaInteropType.SystemString,
                 SpecialType.System_Object => throw new NotSupportedException(
                     $"Type {typeSymbol.ToDisplayString()} is not supported by Java Interop."),
                 SpecialType.System_Void => JavaInteropType.Void,
 
                 SpecialType.None => typeSymbol.TypeKind switch
                 {
-                    TypeKind.Class => JavaInteropType.JavaClassProxy,
-                    TypeKind.Interface => JavaInteropType.JavaInterfaceProxy,
+                    TypeKind.Class => JavaInteropType.Class,
+                    TypeKind.Interface => JavaInteropType.Interface,
                     TypeKind.Enum => JavaInteropType.Enum,
                     _ => throw new NotSupportedException(
                         $"Type {typeSymbol.ToDisplayString()} is not supported by Java Interop.")
@@ -146,8 +146,8 @@ namespace JavaInterop.SourceGenerator.Helpers
                 SpecialType.System_MulticastDelegate => throw new NotImplementedException("Not supporting delegates."),
                 SpecialType.System_ValueType => throw new NotImplementedException("Not supporting structs."),
                 SpecialType.System_Enum => JavaInteropType.Enum,
-                SpecialType.System_Nullable_T => JavaInteropType.Nullable,
-                SpecialType.System_DateTime => JavaInteropType.DateTime,
+                SpecialType.System_Nullable_T => JavaInteropType.Nullable_T,
+                SpecialType.System_DateTime => JavaInteropType.Datetime,
                 SpecialType.System_Decimal => JavaInteropType.Decimal,
                 SpecialType.System_IntPtr => JavaInteropType.IntPtr,
                 SpecialType.System_UIntPtr => JavaInteropType.UIntPtr,
@@ -180,22 +180,22 @@ namespace JavaInterop.SourceGenerator.Helpers
             ITypeSymbol typeSymbol) =>
             javaInteropType switch
             {
-                JavaInteropType.JavaClassProxy => ResolveClassProxyJavaFullTypeName(typeSymbol),
-                JavaInteropType.JavaInterfaceProxy => ResolveInterfaceProxyJavaFullTypeName(typeSymbol),
+                JavaInteropType.Class => ResolveClassProxyJavaFullTypeName(typeSymbol),
+                JavaInteropType.Interface => ResolveInterfaceProxyJavaFullTypeName(typeSymbol),
                 JavaInteropType.Void => "void",
-                JavaInteropType.PrimitiveBoolean => "boolean",
+                JavaInteropType.Bool => "boolean",
                 JavaInteropType.Char => "char",
-                JavaInteropType.Byte => "byte",
+                JavaInteropType.SignedByte => "byte",
                 JavaInteropType.Short => "short",
                 JavaInteropType.Int => "int",
                 JavaInteropType.Long => "long",
                 JavaInteropType.Float => "float",
                 JavaInteropType.Double => "double",
-                JavaInteropType.JavaObject => "java.lang.Object",
-                JavaInteropType.JavaString => "java.lang.String",
-                JavaInteropType.String => "java.lang.String",
-                JavaInteropType.JavaArrayOfPrimitives => throw new InvalidOperationException("Cannon non-recursively determine type of an array"),
-                JavaInteropType.JavaArrayOfObjects => throw new InvalidOperationException("Cannon non-recursively determine type of an array"),
+                JavaInteropType.ObjectProxy => "java.lang.Object",
+                JavaInteropType.StringProxy => "java.lang.String",
+                JavaInteropType.SystemString => "java.lang.String",
+                JavaInteropType.PrimitiveTypeArrayProxy => throw new InvalidOperationException("Cannon non-recursively determine type of an array"),
+                JavaInteropType.ObjectArrayProxy => throw new InvalidOperationException("Cannon non-recursively determine type of an array"),
                 _ => throw new NotImplementedException($"Type {typeSymbol.ToDisplayString()} is not supported."),
             };
 
@@ -258,8 +258,8 @@ namespace JavaInterop.SourceGenerator.Helpers
                 throw new InvalidOperationException(
                     "Only primitive types should be type parameters of JavaPrimitiveTypeArrayProxy");
 
-            return new ArrayTypeMetadata(dimensionsOfArray: contaninedInDimensions + 1,
-                javaElementType: javaElementTypeType, null);
+            return new ArrayTypeMetadata(NumberDimensions: contaninedInDimensions + 1,
+                ElementType: javaElementTypeType, null);
         }
 
         private static ArrayTypeMetadata ResolveObjectArrayMetadata(ITypeSymbol typeSymbol)
@@ -268,13 +268,13 @@ namespace JavaInterop.SourceGenerator.Helpers
 
             var dimensionsOfArray = 1;
 
-            while (elementTypeType == JavaInteropType.JavaArrayOfObjects)
+            while (elementTypeType == JavaInteropType.ObjectArrayProxy)
             {
                 dimensionsOfArray++;
                 (elementTypeSymbol, elementTypeType) = GetArrayElementType(elementTypeSymbol);
             }
 
-            if (elementTypeType == JavaInteropType.JavaArrayOfPrimitives)
+            if (elementTypeType == JavaInteropType.PrimitiveTypeArrayProxy)
             {
                 return ResolvePrimitiveArrayMetadata(elementTypeSymbol, dimensionsOfArray);
             }

@@ -18,12 +18,12 @@ namespace JavaInterop.SourceGenerator.Diagnostics
             SyntaxKind.InKeyword
         };
 
-        internal static bool JavaImportMethodIsValid(MethodDeclarationSyntax methodSyntax, IMethodSymbol methodSymbol, out Diagnostic[] diagnostics, bool isInInterface)
+        internal static bool JavaImportMethodIsValid(MethodDeclarationSyntax methodSyntax, IMethodSymbol methodSymbol, out Diagnostic[] diagnostics, bool inInterface = false)
         {
             var diagnosticsSet = new HashSet<Diagnostic>();
             if (methodSyntax.TypeParameterList is object
                 || methodSyntax.Body is object
-                || (!isInInterface && !methodSyntax.Modifiers.Any(SyntaxKind.PartialKeyword)))
+                || (!inInterface && !methodSyntax.Modifiers.Any(SyntaxKind.PartialKeyword)))
             {
                 // [JavaImport]
                 // [JavaCtorImport]

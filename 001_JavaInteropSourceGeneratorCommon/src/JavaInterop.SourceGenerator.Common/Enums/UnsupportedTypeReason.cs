@@ -1,0 +1,7 @@
+namespace JavaInterop.SourceGenerator.Common.Enums;
+
+public enum UnsupportedTypeReason
+{
+    UnsupportedType,
+    LacksAnnotation,
+}
