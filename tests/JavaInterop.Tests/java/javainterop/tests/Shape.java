@@ -1,0 +1,6 @@
+package javainterop.tests;
+
+public interface Shape {
+    double area();
+    String name();
+}
