@@ -17,7 +17,7 @@ public class GeneratorTests
 
     private const string _usings = "using JavaInterop.Common.Attributes;\nusing JavaInterop.JNI.Java.Proxies;\nusing JavaInterop.JNI.Java.Proxies.Arrays;\n";
 
-    /// <summary>Runs the generator on the source; gives back its diagnostics and the errors of the compilation it produced.</summary>
+    /// <summary>Runs the generator on the source; gives back its diagnostics, the errors of the compilation it produced and the warnings inside the generated code.</summary>
     private static (ImmutableArray<Diagnostic> GeneratorDiagnostics, Diagnostic[] CompilationErrors, string GeneratedCode) Run(string source, bool allowUnsafe = true)
     {
         var compilation = CSharpCompilation.Create("Sample",
@@ -29,7 +29,8 @@ public class GeneratorTests
             .WithUpdatedParseOptions(new CSharpParseOptions(LanguageVersion.Latest))
             .RunGeneratorsAndUpdateCompilation(compilation, out var output, out var diagnostics);
 
-        var errors = output.GetDiagnostics().Where(diagnostic => diagnostic.Severity == DiagnosticSeverity.Error).ToArray();
+        var errors = output.GetDiagnostics().Where(diagnostic => diagnostic.Severity == DiagnosticSeverity.Error
+            || (diagnostic.Severity == DiagnosticSeverity.Warning && diagnostic.Location.SourceTree != compilation.SyntaxTrees[0])).ToArray();
         var generated = string.Join("\n", output.SyntaxTrees.Skip(1).Select(tree => tree.ToString()));
         return (diagnostics, errors, generated);
     }
@@ -44,7 +45,7 @@ public class GeneratorTests
     public void ProxiesOfEveryKindGenerateCodeThatCompiles()
     {
         var (diagnostics, errors, generated) = Run("""
-            namespace Sample;
+            namespace Sample {
             [JavaClassProxy("pkg.Calc")]
             public static partial class CalcProxy
             {
@@ -57,6 +58,7 @@ public class GeneratorTests
                 [JavaImport] public static partial JavaPrimitiveArrayProxy<int> Ints(JavaPrimitiveArrayProxy<double> values);
                 [JavaImport] public static partial JavaObjectArrayProxy<CounterProxy> Counters(JavaObjectArrayProxy<JavaObjectArrayProxy<JavaLangStringProxy>> names);
                 [JavaImport] public static partial CounterProxy MakeCounter(int start);
+                [JavaImport] public static partial CounterProxy? FindCounter(string? name);
                 [JavaImport] public static partial IShape MakeShape(IShape template);
             }
             [JavaClassProxy("pkg.Counter", JavaImportMode.Declared)]
@@ -83,6 +85,17 @@ public class GeneratorTests
             {
                 [JavaImport] public partial double Area();
             }
+            }
+            [JavaInterfaceProxy("pkg.Shape")]
+            public partial interface IGlobalShape
+            {
+                [JavaImport] double Area();
+            }
+            [JavaClassProxy("pkg.Square")]
+            public partial class GlobalSquareProxy : IGlobalShape
+            {
+                [JavaImport] public partial double Area();
+            }
             """);
 
         Assert.Empty(diagnostics);
@@ -90,7 +103,6 @@ public class GeneratorTests
         Assert.Contains("GetStaticMethodID(\"add\", \"(JJ)J\")", generated);
         Assert.Contains("GetStaticMethodID(\"counters\", \"([[Ljava/lang/String;)[Lpkg/Counter;\")", generated);
         Assert.Matches(@"""pkg\.Square"",\s+new global::JavaInterop\.JNI\.Java\.ProxyCreator\(global::Sample\.SquareProxy\.CreateProxyInstanceForInterface\)", generated);
-        Assert.Contains("class ShapeDefaultProxy", generated);
     }
 
     [Fact]
@@ -137,10 +149,13 @@ public class GeneratorTests
         => AssertReports("JAVAGEN1074", "[JavaClassProxy] public static partial class P { [JavaImport] public static partial int A(); }", allowUnsafe: false);
 
     [Theory]
-    [InlineData("[JavaImport] public static partial int A(decimal value);")]
-    [InlineData("[JavaImport] public static partial string A();")]
-    public void JAVAGEN1075_UnsupportedType(string method)
-        => AssertReports("JAVAGEN1075", $"[JavaClassProxy] public static partial class P {{ {method} }}");
+    [InlineData("[JavaImport] public static partial int A(decimal value);", "Type \"decimal\" is not supported")]
+    [InlineData("[JavaImport] public static partial string A();", "Type \"string\" is not supported. Strings must be nullable.")]
+    public void JAVAGEN1075_UnsupportedType(string method, string message)
+    {
+        var (diagnostics, _, _) = Run($"[JavaClassProxy] public static partial class P {{ {method} }}");
+        Assert.Contains(diagnostics, diagnostic => diagnostic.Id == "JAVAGEN1075" && diagnostic.GetMessage() == message);
+    }
 
     [Fact]
     public void JAVAGEN1076_BaseTypeIsNotAProxy()

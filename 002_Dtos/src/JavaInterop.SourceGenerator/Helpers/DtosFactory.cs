@@ -19,7 +19,7 @@ internal static class DtosFactory
 {
     internal static JavaInstanceClassDto BuildInterfaceDefaltImplementationClassDto(this JavaInterfaceDto interfaceDto)
     {
-        var defaultImplementationClassCsharpFullNameSpaceless = interfaceDto.CsharpContaingNamespace + "." + JniNames.BuildDefaultInterfaceImplementationTypename(interfaceDto);
+        var defaultImplementationClassCsharpFullNameSpaceless = (interfaceDto.IsInGlobalNamespace ? "" : interfaceDto.CsharpContaingNamespace + ".") + JniNames.BuildDefaultInterfaceImplementationTypename(interfaceDto);
 
         return new JavaInstanceClassDto(
             new ProxyTypeIdentifier(interfaceDto.ProxyTypeIndentifier.JavaFullTypeName, defaultImplementationClassCsharpFullNameSpaceless),

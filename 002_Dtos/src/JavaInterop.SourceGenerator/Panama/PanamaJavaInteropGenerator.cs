@@ -55,18 +55,18 @@ internal static class PanamaJavaInteropGenerator
 
         var arguments = parameters.Select(parameter => parameter.ParameterType.Type == JavaInteropType.SystemString ? "__" + parameter.ParameterIdentifier : parameter.ParameterIdentifier);
         var call = $"(({ToPanamaSignature(methodDto).BuildUnmanagedPointerSyntax()}){StubFieldName(methodDto)}.Address)({string.Join(", ", arguments)})";
-        var callStatement = methodDto.ReturnType.Type switch
+        var callStatements = methodDto.ReturnType.Type switch
         {
-            JavaInteropType.Void => $"{call};",
+            JavaInteropType.Void => new[] { $"{call};" },
             // the string Java returns is allocated off heap for C# to free
-            JavaInteropType.SystemString => $"var __result = {call}; try {{ return __result.Address == 0 ? null : {_panamaStringHelpers}.ToCsharpString(__result); }} finally {{ __result.Free(); }}",
-            _ => $"return {call};"
+            JavaInteropType.SystemString => new[] { $"var __result = {call};", $"try {{ return __result.Address == 0 ? null : {_panamaStringHelpers}.ToCsharpString(__result); }} finally {{ __result.Free(); }}" },
+            _ => new[] { $"return {call};" }
         };
         var body = stringParameters.Length == 0
-            ? callStatement
-            : $"try {{ {callStatement} }} finally {{ {string.Concat(stringParameters.Select(parameter => $"__{parameter.ParameterIdentifier}.Free(); "))}}}";
+            ? callStatements
+            : new[] { $"try {{ {string.Join(" ", callStatements)} }} finally {{ {string.Concat(stringParameters.Select(parameter => $"__{parameter.ParameterIdentifier}.Free(); "))}}}" };
 
-        members.Add(methodDto.ToMethodDeclaration(SF.Block(statements.Append(body).Select(statement => SF.ParseStatement(statement)))));
+        members.Add(methodDto.ToMethodDeclaration(SF.Block(statements.Concat(body).Select(statement => SF.ParseStatement(statement)))));
         return members.ToArray();
     }
 

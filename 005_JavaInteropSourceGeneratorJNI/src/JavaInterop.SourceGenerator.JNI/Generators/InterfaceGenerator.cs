@@ -1,6 +1,7 @@
 using System.Linq;
 using JavaInterop.SourceGenerator.Common;
 using JavaInterop.SourceGenerator.Common.Dtos;
+using JavaInterop.SourceGenerator.Helpers;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using SF = Microsoft.CodeAnalysis.CSharp.SyntaxFactory;
 
@@ -33,7 +34,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
 
         internal static MemberDeclarationSyntax GenerateDefaultInterfaceImplementationField(JavaInterfaceDto interfaceDto)
             => Member($"private static readonly {JniNames.Types.ProxyCreator} {JniNames.Fields.DefaultInterfaceImplementation} = " +
-                $"{ProxyCreatorOf("global::" + interfaceDto.CsharpContaingNamespace + "." + JniNames.BuildDefaultInterfaceImplementationTypename(interfaceDto))};");
+                $"{ProxyCreatorOf("global::" + interfaceDto.BuildInterfaceDefaltImplementationClassDto().ProxyTypeIndentifier.CsharpFullTypeName)};");
 
         internal static MemberDeclarationSyntax GenerateGetProxyTypeRecordMethod(JavaInterfaceDto interfaceDto)
             => Member($"static {JniNames.Types.ProxyCreator} {JniNames.Types.IJavaInterface}<{InterfaceType(interfaceDto)}>.{JniNames.Methods.GetProxyTypeRecord}(string {JniNames.Params.JavaTypeName}) => " +

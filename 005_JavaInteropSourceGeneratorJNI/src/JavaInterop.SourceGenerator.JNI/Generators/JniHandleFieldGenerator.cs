@@ -16,12 +16,12 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
             => CodeGenHelpers.GenerateFieldDeclaration(JniNames.Types.JniMethod, JniNames.BuildJniCtorFieldName(ctorDto.CtorParameters.GetArray()), false,
                 SK.PrivateKeyword, SK.StaticKeyword, SK.ReadOnlyKeyword);
 
-        ////  _javaType.GetMethodID("<init>", "(I)V")
+        ////  _javaType!.GetMethodID("<init>", "(I)V")
         internal static ExpressionSyntax GenerateGetJniCtorIdInvocation(JavaProxyCtorDto ctorDto)
             => GenerateGetIdInvocation(JniNames.Methods.GetMethodID, JniNames.JniCtorMarker,
                 JavaTypeHelpers.BuildJavaMethodSignature(ctorDto.CtorParameters.GetArray(), JavaTypeHelpers.VoidDto));
 
-        ////  private static readonly global::System.Lazy<global::JavaInterop.JNI.JNITypes.JniMethod> jniname_I = new(() => _javaType.GetMethodID("name", "(I)V"));
+        ////  private static readonly global::System.Lazy<global::JavaInterop.JNI.JNITypes.JniMethod> jniname_I = new(() => _javaType!.GetMethodID("name", "(I)V"));
         internal static FieldDeclarationSyntax GenerateLazyJniMethodHandleField(JavaImportMethodDto methodDto)
         {
             var handleType = methodDto.IsStatic ? JniNames.Types.JniStaticMethod : JniNames.Types.JniMethod;
@@ -35,7 +35,8 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
 
         private static ExpressionSyntax GenerateGetIdInvocation(string getIdMethod, string javaName, string javaSignature)
             => SF.InvocationExpression(
-                    SF.MemberAccessExpression(SK.SimpleMemberAccessExpression, SF.IdentifierName(JniNames.Fields.JavaTypeField), SF.IdentifierName(getIdMethod)))
+                    SF.MemberAccessExpression(SK.SimpleMemberAccessExpression,
+                        SF.PostfixUnaryExpression(SK.SuppressNullableWarningExpression, SF.IdentifierName(JniNames.Fields.JavaTypeField)), SF.IdentifierName(getIdMethod)))
                 .WithArgumentList(SF.ArgumentList(SF.SeparatedList(new[]
                 {
                     CodeGenHelpers.BuildStringArgument(javaName),

@@ -41,7 +41,8 @@ namespace JavaInterop.SourceGenerator.Diagnostics
             {
                 diagnosticsSet.Add(Diagnostic.Create(
                     JavaImportDiagnostics.NonNullableStringTypeNotSupported,
-                    methodSyntax.Identifier.GetLocation()));
+                    methodSyntax.Identifier.GetLocation(),
+                    methodSymbol.ReturnType.ToDisplayString()));
             }
 
             if (methodSymbol.ReturnsByRef || methodSymbol.ReturnsByRefReadonly)
