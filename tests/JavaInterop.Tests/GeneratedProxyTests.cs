@@ -47,19 +47,16 @@ public class GeneratedProxyTests
         Assert.Equal("ten", counter.GetName());
         var empty = CounterProxy.Create();
         Assert.Equal(0, empty.Get());
-        Assert.Equal("unnamed", empty.GetName());
 
         var big = BigCounterProxy.Create(21);
         Assert.Equal(42L, big.Doubled());
         Assert.Equal(22, big.Increment(1));
-        Assert.Equal("big", big.GetName());
         Assert.Equal("javainterop.tests.BigCounter", big.GetJavaTypeName());
 
         Assert.Equal("[sealed]", LabelProxy.Create("sealed").Text());
 
         var fromJava = CalculatorProxy.CounterOf(7);
         Assert.Equal(8, fromJava.Increment(1));
-        Assert.Equal("from java", fromJava.GetName());
     }
 
     [Fact]

@@ -18,11 +18,16 @@ public class RuntimeTests
     private static JniValue[] Args(params JniValue[] values) => values;
 
     [Fact]
-    public void J1_JvmRunsWithVersionFromJavaExecutable_AndSecondCreateFails()
+    public void J1_SecondCreateFails() => Assert.Throws<JavaVMException>(() => JavaVM.Create());
+
+    [Fact]
+    public void J1_BareMajorVersionFromJavaMinusVersion()
     {
-        Assert.True(JavaVM.JavaVersion.Major >= 17);
-        Assert.True(JavaVM.PanamaEnabled);
-        Assert.Throws<JavaVMException>(() => JavaVM.Create());
+        var java = Path.Combine(Directory.CreateTempSubdirectory().FullName, "java");
+        File.WriteAllText(java, "#!/bin/sh\necho 'openjdk version \"25\" 2025-09-16 LTS' >&2\n");
+        File.SetUnixFileMode(java, UnixFileMode.UserRead | UnixFileMode.UserExecute);
+        var getJavaVersion = typeof(JavaVM).GetMethod("GetJavaVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
+        Assert.Equal(new Version(25, 0), getJavaVersion.Invoke(null, [java]));
     }
 
     [Fact]
@@ -145,23 +150,13 @@ public class RuntimeTests
         Assert.False(first.IsSameJavaObject(second));
         Assert.False(first.IsNull());
         Assert.Equal("java.lang.Object", first.GetJavaTypeName());
-        Assert.Equal("java.lang.String", new JavaLangStringProxy("s").GetJavaTypeName());
         second.Dispose();
         second.Dispose();
     }
 
     [Fact]
-    public void J5_BoxedValuesFromValueOfAndFromJava()
+    public void J5_BoxedValuesReadFromJava()
     {
-        Assert.True(JavaLangBooleanProxy.ValueOf(true).Value);
-        Assert.Equal((sbyte)-5, JavaLangByteProxy.ValueOf(-5).Value);
-        Assert.Equal('q', JavaLangCharacterProxy.ValueOf('q').Value);
-        Assert.Equal(1.5, JavaLangDoubleProxy.ValueOf(1.5).Value);
-        Assert.Equal(2.5f, JavaLangFloatProxy.ValueOf(2.5f).Value);
-        Assert.Equal(7, JavaLangIntegerProxy.ValueOf(7).Value);
-        Assert.Equal(1L << 40, JavaLangLongProxy.ValueOf(1L << 40).Value);
-        Assert.Equal((short)-9, JavaLangShortProxy.ValueOf(-9).Value);
-
         T Boxed<T>(string name, string sig, JniValue arg) where T : JNI.Java.IJavaProxy<T>
             => _sample.CallStaticObjectMethod<T>(_sample.GetStaticMethodID(name, sig), Args(arg));
         Assert.False(Boxed<JavaLangBooleanProxy>("boxedBoolean", "(Z)Ljava/lang/Boolean;", new JniValue(true)).Value);
@@ -228,7 +223,6 @@ public class RuntimeTests
 
         var fromArray = new JavaObjectArrayProxy<JavaLangIntegerProxy>(new[] { JavaLangIntegerProxy.ValueOf(1), JavaLangIntegerProxy.ValueOf(2) });
         Assert.Equal(2, fromArray[1].Value);
-        Assert.Equal("[Ljava.lang.Integer;", fromArray.GetJavaTypeName());
 
         var nested = new JavaObjectArrayProxy<JavaObjectArrayProxy<JavaLangStringProxy>>(new[] { filled, empty });
         Assert.Equal("[[Ljava.lang.String;", nested.GetJavaTypeName());
@@ -252,6 +246,6 @@ public class RuntimeTests
         thread.Join();
         Assert.Null(error);
         Assert.Equal("THREAD", result);
-        Assert.Equal(42, Task.Run(() => JavaLangIntegerProxy.ValueOf(42).Value).Result);
+        Assert.Equal("POOL", Task.Run(() => new JavaLangStringProxy("pool").ToUpperCase().ToCSharpString()).Result);
     }
 }

@@ -48,10 +48,10 @@ public static class JniNames
         public const string InterfaceProxyFactory = "global::JavaInterop.JNI.Java.InterfaceProxyFactory";
 
         public const string JavaPrimitiveTypeArrayProxyNonQualifiedName = "JavaPrimitiveArrayProxy";
-        public const string JavaPrimitiveTypeArrayProxy = "JavaInterop.JNI.Java.Proxies.Arrays.JavaPrimitiveArrayProxy";
+        public const string JavaPrimitiveTypeArrayProxy = "JavaInterop.JNI.Java.Proxies.ArraysJavaPrimitiveArrayProxy";
 
         public const string JavaObjectArrayProxyNonQualifiedName = "JavaObjectArrayProxy";
-        public const string JavaObjectArrayProxy = "JavaInterop.JNI.Java.Proxies.Arrays.JavaObjectArrayProxy";
+        public const string JavaObjectArrayProxy = "JavaInterop.JNI.Java.Proxies.ArraysJavaObjectArrayProxy";
     }
     internal static class Namespaces
     {

@@ -13,7 +13,7 @@ import java.nio.charset.StandardCharsets;
 
 /**
  * Java 20 (preview API) twin of PanamaUpcall, used by PanamaCallbackHelpers on Java 20. JDKs newer than 20 cannot
- * compile it, so the build leaves it out: compile it with a JDK 20 and --enable-preview --release 20.
+ * compile it: the build compiles it only with a JDK 20, with --enable-preview --release 20.
  * Builds Panama upcall stubs for JavaInterop.Panama: native functions that run a static Java method.
  * A String crosses the stub as the address of an 8-byte length followed by its UTF-16LE bytes (C#'s PanamaString);
  * a returned String is allocated with malloc, so that C# frees it with Marshal.FreeHGlobal.

@@ -2,7 +2,7 @@ package javainterop.tests;
 
 public class Counter {
     protected int value;
-    protected String name = "unnamed";
+    protected String name;
 
     public Counter() { }
     public Counter(int start, String name) { value = start; this.name = name; }

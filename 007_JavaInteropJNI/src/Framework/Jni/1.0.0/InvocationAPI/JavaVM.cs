@@ -224,6 +224,10 @@ public static partial class JavaVM
             {
                 versionString = versionString.Substring(0, index);
             }
+            if (!versionString.Contains('.'))
+            {
+                versionString = versionString.Trim('"') + ".0"; // a JDK's first release prints a bare major: "25"
+            }
         }
         if (Version.TryParse(versionString?.Trim('"'), out var version))
         {
