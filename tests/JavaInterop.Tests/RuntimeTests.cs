@@ -138,7 +138,10 @@ public class RuntimeTests
         Assert.Equal("mixed", lower);
         Assert.Equal("", new JavaLangStringProxy().ToCSharpString());
         var greet = _sample.GetStaticMethodID("greet", "(Ljava/lang/String;)Ljava/lang/String;");
-        Assert.Equal("Hello global", _sample.CallStaticObjectMethod<JavaLangStringProxy>(greet, Args(JavaString.StringToJniValueGlobal("global"))).ToCSharpString());
+        var global = JavaString.StringToJniValueGlobal("global");
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        Assert.Equal("Hello global", _sample.CallStaticObjectMethod<JavaLangStringProxy>(greet, Args(global)).ToCSharpString());
     }
 
     [Fact]

@@ -38,6 +38,8 @@ public class JavaString : JavaObject
     public static JNITypes.JniValue StringToJniValueGlobal(string managedString)
     {
         JniStringSafeHandle jniStringSafeHandle = _env.NewStringGlobal(managedString);
+        // the global reference goes to the caller with the value: the safe handle must not delete it when finalized
+        jniStringSafeHandle.SetHandleAsInvalid();
         return new JNITypes.JniValue((long)jniStringSafeHandle.DangerousGetHandle());
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
