@@ -29,14 +29,14 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
         // Initial code analisys - the idea is to provide better error reporting for user and in th same time get rid of all inconsistent assumptions 
         var compilationDiags = context.CompilationProvider
               .SelectMany((compilation, ct) => DiagnosticsHelper.ValidateCompilation(compilation));
-        context.ReportDiagnosicts(compilationDiags);
+        context.ReportDiagnostics(compilationDiags);
 
         var proxyTypesProvider = context.SyntaxProvider
             .CreateSyntaxProvider(CouldBeJavaImportAttribute, GetJavaProxyTypesMetadataOrDiagnostics)
             .WithTrackingName("ScanUserAssembly");
 
         var expressionDiags = proxyTypesProvider.SelectMany((proxyWithDiags, ct) => proxyWithDiags.Diagnostics).WithTrackingName("ExtractDiagnostics");
-        context.ReportDiagnosicts(expressionDiags);
+        context.ReportDiagnostics(expressionDiags);
 
         var validTypeDtoProvider = proxyTypesProvider
               .Where(proxyWithDiags => proxyWithDiags.ProxyClassDto is not null)
@@ -45,7 +45,7 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
 
         ProcessStaticClassProxies(context, validTypeDtoProvider);
         var instanceClassImplementations = ProcessInstanceClassProxies(context, validTypeDtoProvider)
-                                            .WithTrackingName("GetInteraceImplementations");
+                                            .WithTrackingName("GetInterfaceImplementations");
         ProcessInterfaceProxies(context, validTypeDtoProvider, instanceClassImplementations);
     }
     private static void ProcessStaticClassProxies(IncrementalGeneratorInitializationContext context, IncrementalValuesProvider<JavaProxyTypeDto> proxyTypesProvider)
@@ -152,7 +152,7 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
             return ProxyDtoOrDiagnostics.Empty();
         }
 
-        if (unboundAttribute!.IsSemanticalySameAttribute(Names._javaClassProxyAttributeFullName))
+        if (unboundAttribute!.IsSemanticallySameAttribute(Names._javaClassProxyAttributeFullName))
         {
             var syntaxNode = attributedNode as ClassDeclarationSyntax;
             var classSymbol = annotatedSymbol as INamedTypeSymbol;
@@ -213,7 +213,7 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
 
             return ProxyDtoOrDiagnostics.FromProxyAndDiagnostics(isValidProxy, typeSymbol, diags);
         }
-        else if (unboundAttribute.IsSemanticalySameAttribute(Names._javaInterfaceProxyAttributeFullName))
+        else if (unboundAttribute.IsSemanticallySameAttribute(Names._javaInterfaceProxyAttributeFullName))
         {
             var syntaxNode = attributedNode as InterfaceDeclarationSyntax;
             var classSymbol = annotatedSymbol as INamedTypeSymbol;
@@ -261,7 +261,7 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
             var typeSymbol = DtosFactory.BuildJavaInterfaceDto(classSymbol, syntaxNode, methodList.ToArray(), javaTypeName: interfaceArgs.JavaFullTypeName);
             return ProxyDtoOrDiagnostics.FromProxyAndDiagnostics(isValidProxy, typeSymbol, diags);
         }
-        else if (unboundAttribute.IsSemanticalySameAttribute(Names._javaImportAttributeFullName) || unboundAttribute.IsSemanticalySameAttribute(Names._javaImportCtorAttributeFullName))
+        else if (unboundAttribute.IsSemanticallySameAttribute(Names._javaImportAttributeFullName) || unboundAttribute.IsSemanticallySameAttribute(Names._javaImportCtorAttributeFullName))
         {
             var syntaxNode = attributedNode as MethodDeclarationSyntax;
             var classSyntax = attributedNode.Parent as ClassDeclarationSyntax;
@@ -290,14 +290,14 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
 
         if (jniSyntax)
         {            
-            classBody.AddRange(JniJavaInteropGenerator.GenerateClassPreambule(typeDto)); // Caching fileds and other preambules
+            classBody.AddRange(JniJavaInteropGenerator.GenerateClassPreamble(typeDto)); // Caching fileds and other preambles
             ctorBody.AddRange(JniJavaInteropGenerator.GenerateBodyOfStaticCtor(typeDto)); // Add shared java class handle initialization 
         }
 
 
         if (panamaSyntax)
         {
-            classBody.AddRange(PanamaJavaInteropGenerator.GenerateClassPreambule(typeDto));// Caching fileds and other preambules
+            classBody.AddRange(PanamaJavaInteropGenerator.GenerateClassPreamble(typeDto));// Caching fileds and other preambles
             ctorBody.AddRange(PanamaJavaInteropGenerator.GenerateBodyOfStaticCtor(typeDto)); // Add shared java class handle initialization 
         }
 
@@ -333,23 +333,23 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
                   .AddMembers(staticCtor)
                   .AddMembers(classBody.ToArray());
 
-        return (NamespaceDeclaration(ParseName(typeDto.CsharpContaingNamespace)).AddMembers(classSyntax), $"{typeDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
+        return (NamespaceDeclaration(ParseName(typeDto.CsharpContainingNamespace)).AddMembers(classSyntax), $"{typeDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
     }
     private static (NamespaceDeclarationSyntax, string fileName) GenerateInstanceClassProxy(JavaInstanceClassDto typeDto) // Instance class allways have instance parts - user can cast the reference to interface 
     {
         // Instance classes are allways bound to Jni since method access cache is used or method is marked as static native 
-        var instanceClass = JniJavaInteropGenerator.GenerateInstaceClassProxy(typeDto);
+        var instanceClass = JniJavaInteropGenerator.GenerateInstanceClassProxy(typeDto);
 
-        return (NamespaceDeclaration(ParseName(typeDto.CsharpContaingNamespace)).AddMembers(instanceClass), $"{typeDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
+        return (NamespaceDeclaration(ParseName(typeDto.CsharpContainingNamespace)).AddMembers(instanceClass), $"{typeDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
     }
 
     private static (NamespaceDeclarationSyntax, string fileName) GenerateInterfaceProxy(JavaInterfaceDto interfaceDto)
     {
         var interfaceDefinition = JniJavaInteropGenerator.GenerateInterfaceProxy(interfaceDto);
-        var defaultImplementationDto = interfaceDto.BuildInterfaceDefaltImplementationClassDto();
+        var defaultImplementationDto = interfaceDto.BuildInterfaceDefaultImplementationClassDto();
         var defaultImplementationClass = JniJavaInteropGenerator.GenerateInterfaceDefaultImplementation(interfaceDto, defaultImplementationDto);
 
-        return (NamespaceDeclaration(ParseName(interfaceDto.CsharpContaingNamespace))
+        return (NamespaceDeclaration(ParseName(interfaceDto.CsharpContainingNamespace))
                     .AddMembers(interfaceDefinition)
                     .AddMembers(defaultImplementationClass), $"{interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
 

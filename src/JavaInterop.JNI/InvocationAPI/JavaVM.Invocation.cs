@@ -39,7 +39,7 @@ public static partial class JavaVM
         return new JNIEnv(jniEnvNative);
     }
 
-    private static unsafe JNIEnv AttachCurrentThreadAsDeamon()
+    private static unsafe JNIEnv AttachCurrentThreadAsDaemon()
     {
         JNIEnv.JNIEnvNative* jniEnvNative;
         _invocationFunctions.AttachCurrentThreadAsDaemon(_javaVMnative, &jniEnvNative, 0).ThrowOnError();

@@ -51,7 +51,7 @@ public static partial class JavaVM
         UnmanagedThread.EnableCurrentThreadExitEvent(_exitThreadCallbackId, new IntPtr(42));
         if (Thread.CurrentThread.IsThreadPoolThread)
         {
-            return AttachCurrentThreadAsDeamon();
+            return AttachCurrentThreadAsDaemon();
         }
         return AttachCurrentThread();
     });

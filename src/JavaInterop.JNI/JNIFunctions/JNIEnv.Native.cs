@@ -2,7 +2,6 @@ using System.Text;
 using JavaInterop.JNI.Exceptions;
 using JavaInterop.JNI.Java;
 using JavaInterop.JNI.Java.Proxies;
-using JavaInterop.JNI.JNIfunctions;
 using JavaInterop.JNI.JNITypes;
 using JavaInterop.JNI.SafeHandles;
 
@@ -194,7 +193,7 @@ public unsafe partial class JNIEnv
         public nint GetStringUTFChars;
         public nint ReleaseStringUTFChars;
         public delegate* unmanaged<JNIEnvNative*, nint, int> GetArrayLength;
-        public delegate* unmanaged<JNIEnvNative*, int, nint, nint, JniObjectArrrayLocalRef> NewObjectArray;
+        public delegate* unmanaged<JNIEnvNative*, int, nint, nint, JniObjectArrayLocalRef> NewObjectArray;
         public delegate* unmanaged<JNIEnvNative*, nint, int, JniLocalRef> GetObjectArrayElement;
         public delegate* unmanaged<JNIEnvNative*, nint, int, nint, void> SetObjectArrayElement;
         public nint NewBooleanArray;
@@ -349,7 +348,7 @@ public unsafe partial class JNIEnv
             return Checked(functions.NewString(_JNIEnvNative, chars, value.Length));
     }
 
-    internal int GetStringLenght(JniStringSafeHandle value) => functions.GetStringLength(_JNIEnvNative, value.DangerousGetHandle());
+    internal int GetStringLength(JniStringSafeHandle value) => functions.GetStringLength(_JNIEnvNative, value.DangerousGetHandle());
 
     internal string GetStringFromJniStringHandle(JniStringSafeHandle value, int length)
     {

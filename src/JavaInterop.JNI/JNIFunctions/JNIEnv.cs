@@ -19,7 +19,7 @@ public partial class JNIEnv
         functions = *(*native).functions;
     }
 
-    public bool DescribeExceptionIfOccured()
+    public bool DescribeExceptionIfOccurred()
     {
         if (!ExceptionOccurred().IsDefault)
         {

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using JavaInterop.JNI.JNIFunctions;
 using JavaInterop.JNI.SafeHandles;
 
-namespace JavaInterop.JNI.JNIfunctions
+namespace JavaInterop.JNI.JNIFunctions
 {
     internal static class JNIPrimitiveArrayFunctionTable
     {

@@ -83,15 +83,15 @@ namespace JavaInterop.JNI.JNITypes
         internal IntPtr _handle;
     }
 
-    unsafe internal struct JniObjectArrrayLocalRef
+    unsafe internal struct JniObjectArrayLocalRef
     {
-        public JniObjectArrrayLocalRef(IntPtr handle) { _handle = handle; }
+        public JniObjectArrayLocalRef(IntPtr handle) { _handle = handle; }
         public bool IsDefault
         {
             [MethodImpl(MethodImplOptions.AggressiveInlining)]
             get => _handle == IntPtr.Zero;
         }
-        public static explicit operator JniLocalRef(JniObjectArrrayLocalRef typedRef)
+        public static explicit operator JniLocalRef(JniObjectArrayLocalRef typedRef)
         {
             var localRef = new JniLocalRef(typedRef._handle);
             typedRef._handle = IntPtr.Zero;

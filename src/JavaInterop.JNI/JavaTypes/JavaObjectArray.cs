@@ -13,16 +13,16 @@ internal class JavaObjectArray<TElementProxy> : JavaObject
 {
     private readonly JniObjectArraySafeHandle _arrayInstance;
     private static readonly JavaType _arrayElementType = TElementProxy.GetJavaType(JniInternalMarker.Instance);
-    private int? _lenght;
+    private int? _length;
     public int Lenght
     {
         get
         {
-            if (_lenght.HasValue == false)
+            if (_length.HasValue == false)
             {
-                _lenght = _env.GetArrayLength(_arrayInstance);
+                _length = _env.GetArrayLength(_arrayInstance);
             }
-            return _lenght.Value;
+            return _length.Value;
         }
     }
     internal override JniObjectSafeHandle Instance => _arrayInstance;
@@ -31,15 +31,15 @@ internal class JavaObjectArray<TElementProxy> : JavaObject
     {
         _arrayInstance = arraySafeHandle;
     }
-    internal JavaObjectArray(int size, TElementProxy initalValue)
+    internal JavaObjectArray(int size, TElementProxy initialValue)
     {
-        _arrayInstance = _env.NewObjectArray(size, _arrayElementType.TypeHandle, initalValue.Instance.Instance);
-        _lenght = size;
+        _arrayInstance = _env.NewObjectArray(size, _arrayElementType.TypeHandle, initialValue.Instance.Instance);
+        _length = size;
     }
     internal JavaObjectArray(int size)
     {
         _arrayInstance = _env.NewObjectArray(size, _arrayElementType.TypeHandle, JniObjectArraySafeHandle.NULL);
-        _lenght = size;
+        _length = size;
     }
     public TElementProxy this[int index]
     {

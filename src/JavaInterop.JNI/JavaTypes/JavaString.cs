@@ -24,7 +24,7 @@ public class JavaString : JavaObject
     internal JavaString(JniStringSafeHandle safeHandle)
     {
         _instance = safeHandle;
-        Length = _env.GetStringLenght(safeHandle);
+        Length = _env.GetStringLength(safeHandle);
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     [EditorBrowsable(EditorBrowsableState.Never)]

@@ -61,7 +61,7 @@ namespace JavaInterop.JNI.SafeHandles
         /// <summary>
         /// Takes ownership of the <see cref="JniLocalRef"/> parameter and converts it to a SafeHandle
         /// </summary>
-        internal JniObjectArraySafeHandle(JniObjectArrrayLocalRef localRef)
+        internal JniObjectArraySafeHandle(JniObjectArrayLocalRef localRef)
             : base((JniLocalRef)localRef)
         { }
 
@@ -70,7 +70,7 @@ namespace JavaInterop.JNI.SafeHandles
         { }
 
         internal static JniObjectArraySafeHandle NULL = new JniObjectArraySafeHandle(
-            new JniObjectArrrayLocalRef(IntPtr.Zero));
+            new JniObjectArrayLocalRef(IntPtr.Zero));
     }
 
     // This type serves as a way to wrap IntPtrs that represent JObjects
@@ -152,7 +152,7 @@ namespace JavaInterop.JNI.SafeHandles
                 DeleteGlobalRef();
                 _isReleased = true;
 
-                return !_env.DescribeExceptionIfOccured();
+                return !_env.DescribeExceptionIfOccurred();
             }
 
             return true;

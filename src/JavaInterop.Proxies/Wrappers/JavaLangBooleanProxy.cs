@@ -17,7 +17,7 @@ public sealed class JavaLangBooleanProxy : JavaLangObjectProxy,
     static JavaLangBooleanProxy global::JavaInterop.JNI.Java.IJavaProxy<JavaLangBooleanProxy>.
         CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
-        var jo = UnsafeCreateInstace(marker, javaObjectPtr);
+        var jo = UnsafeCreateInstance(marker, javaObjectPtr);
         return new(marker, jo);
     }
 

@@ -17,7 +17,7 @@ public sealed class JavaLangByteProxy : JavaLangObjectProxy,
     static JavaLangByteProxy global::JavaInterop.JNI.Java.IJavaProxy<JavaLangByteProxy>.
         CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
-        var jo = UnsafeCreateInstace(marker, javaObjectPtr);
+        var jo = UnsafeCreateInstance(marker, javaObjectPtr);
         return new(marker, jo);
     }
 

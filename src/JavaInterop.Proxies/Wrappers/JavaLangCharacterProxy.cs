@@ -17,7 +17,7 @@ public sealed class JavaLangCharacterProxy : JavaLangObjectProxy,
     static JavaLangCharacterProxy global::JavaInterop.JNI.Java.IJavaProxy<JavaLangCharacterProxy>.
         CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
-        var jo = UnsafeCreateInstace(marker, javaObjectPtr);
+        var jo = UnsafeCreateInstance(marker, javaObjectPtr);
         return new(marker, jo);
     }
 

@@ -17,7 +17,7 @@ public sealed class JavaLangDoubleProxy : JavaLangObjectProxy,
     static JavaLangDoubleProxy global::JavaInterop.JNI.Java.IJavaProxy<JavaLangDoubleProxy>.
         CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
-        var jo = UnsafeCreateInstace(marker, javaObjectPtr);
+        var jo = UnsafeCreateInstance(marker, javaObjectPtr);
         return new(marker, jo);
     }
 

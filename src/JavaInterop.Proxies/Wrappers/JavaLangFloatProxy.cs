@@ -17,7 +17,7 @@ public sealed class JavaLangFloatProxy : JavaLangObjectProxy,
     static JavaLangFloatProxy global::JavaInterop.JNI.Java.IJavaProxy<JavaLangFloatProxy>.
         CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
-        var jo = UnsafeCreateInstace(marker, javaObjectPtr);
+        var jo = UnsafeCreateInstance(marker, javaObjectPtr);
         return new(marker, jo);
     }
 

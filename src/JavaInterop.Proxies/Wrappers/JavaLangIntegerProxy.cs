@@ -17,7 +17,7 @@ public sealed class JavaLangIntegerProxy : JavaLangObjectProxy,
     static JavaLangIntegerProxy global::JavaInterop.JNI.Java.IJavaProxy<JavaLangIntegerProxy>.
         CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
-        var jo = UnsafeCreateInstace(marker, javaObjectPtr);
+        var jo = UnsafeCreateInstance(marker, javaObjectPtr);
         return new(marker, jo);
     }
 

@@ -92,7 +92,7 @@ namespace JavaInterop.Proxies.Wrappers
         [EditorBrowsable(EditorBrowsableState.Never)]
         static JavaLangLongProxy IJavaProxy<JavaLangLongProxy>.CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
         {
-            var unsafeObject = JavaLangObjectProxy.UnsafeCreateInstace(marker, javaObjectPtr);
+            var unsafeObject = JavaLangObjectProxy.UnsafeCreateInstance(marker, javaObjectPtr);
             return new JavaLangLongProxy(marker, unsafeObject);
         }
 

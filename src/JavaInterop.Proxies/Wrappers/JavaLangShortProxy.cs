@@ -92,7 +92,7 @@ namespace JavaInterop.Proxies.Wrappers
         [EditorBrowsable(EditorBrowsableState.Never)]
         static JavaLangShortProxy IJavaProxy<JavaLangShortProxy>.CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
         {
-            var unsafeObject = JavaLangObjectProxy.UnsafeCreateInstace(marker, javaObjectPtr);
+            var unsafeObject = JavaLangObjectProxy.UnsafeCreateInstance(marker, javaObjectPtr);
             return new JavaLangShortProxy(marker, unsafeObject);
         }
 

@@ -26,7 +26,7 @@ namespace JavaInterop.SourceGenerator.Common
             return value;
         }
 
-        public static string StripSubstringFromBegining(this string value, string wordToStrip)
+        public static string StripSubstringFromBeginning(this string value, string wordToStrip)
         {
             if (value.StartsWith(wordToStrip))
             {
@@ -46,7 +46,7 @@ namespace JavaInterop.SourceGenerator.Common
 
             if (lastDotIndex == -1)
             {
-                return interfaceName.StripSubstringFromBegining("I");
+                return interfaceName.StripSubstringFromBeginning("I");
             }
 
             if (lastDotIndex >= interfaceName.Length - 1 || interfaceName[lastDotIndex + 1] != 'I')

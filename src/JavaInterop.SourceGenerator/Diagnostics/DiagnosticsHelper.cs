@@ -10,7 +10,7 @@ namespace JavaInterop.SourceGenerator.Diagnostics
 {
     internal static class DiagnosticsHelper
     {
-        private static readonly SyntaxKind[] _forbidenMethodModifiers = {
+        private static readonly SyntaxKind[] _forbiddenMethodModifiers = {
             SyntaxKind.ExternKeyword
         };
 
@@ -146,7 +146,7 @@ namespace JavaInterop.SourceGenerator.Diagnostics
 
                 foreach (var missingType in missingAnnotationTypes)
                 {
-                    diagnosticsSet.Add(Diagnostic.Create(JavaImportDiagnostics.ParameterOrRetunrValueMissingAttribute,
+                    diagnosticsSet.Add(Diagnostic.Create(JavaImportDiagnostics.ParameterOrReturnValueMissingAttribute,
                         methodSyntax.Identifier.GetLocation(),
                         missingType.ToDisplayString(), methodSyntax.Identifier));
                 }
@@ -157,7 +157,7 @@ namespace JavaInterop.SourceGenerator.Diagnostics
         {
             var methodModifiersSet =
                 methodSyntax.Modifiers.Select(x => x.Kind())
-                .Intersect(_forbidenMethodModifiers);
+                .Intersect(_forbiddenMethodModifiers);
 
             var parameterModifiersSet =
                 methodSyntax.ParameterList.Parameters.Select(parameter => parameter.Modifiers.Select(x => x.Kind()))

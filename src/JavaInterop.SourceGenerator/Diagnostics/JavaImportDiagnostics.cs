@@ -82,7 +82,7 @@ namespace JavaInterop.SourceGenerator.Diagnostics
                 isEnabledByDefault: true,
                 description: GetResourceString("JavaInterfaceProxyImplementationMustBeProxyDescription"));
 
-        public static readonly DiagnosticDescriptor ParameterOrRetunrValueMissingAttribute =
+        public static readonly DiagnosticDescriptor ParameterOrReturnValueMissingAttribute =
                            new DiagnosticDescriptor(
                                id: Ids.MissingJavaInteropAttribute,
                                title: GetResourceString("TypeNotSupportedTitle"),
@@ -140,7 +140,7 @@ namespace JavaInterop.SourceGenerator.Diagnostics
                         category: Category,
                         defaultSeverity: DiagnosticSeverity.Error,
                         isEnabledByDefault: true,
-                        description: GetResourceString("KeywordNotSupportedImportMethodDesription"));
+                        description: GetResourceString("KeywordNotSupportedImportMethodDescription"));
 
         public static readonly DiagnosticDescriptor InvalidInheritance =
             new DiagnosticDescriptor(

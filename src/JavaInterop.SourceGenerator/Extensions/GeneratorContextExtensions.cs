@@ -7,7 +7,7 @@ namespace JavaInterop.SourceGenerator.Extensions;
 
 internal static class GeneratorContextExtensions
 {
-    internal static void ReportDiagnosicts(this IncrementalGeneratorInitializationContext context, IncrementalValuesProvider<Diagnostic> diagnostics)
+    internal static void ReportDiagnostics(this IncrementalGeneratorInitializationContext context, IncrementalValuesProvider<Diagnostic> diagnostics)
         => context.RegisterSourceOutput(diagnostics, (sourceContext, diagnostic) => sourceContext.ReportDiagnostic(diagnostic));
 
     /// <summary>

@@ -15,16 +15,16 @@ internal static class SymbolExtensions
     /// </summary>
     internal static AttributeData? GetAttributeDataForAttributeSyntaxNode(this SyntaxNode attributedNode, SemanticModel semanticModel)
         => semanticModel.GetDeclaredSymbol(attributedNode)?.GetAttributes()
-            .FirstOrDefault(attribute => Names._attributeFullNames.Any(attribute.IsSemanticalySameAttribute));
+            .FirstOrDefault(attribute => Names._attributeFullNames.Any(attribute.IsSemanticallySameAttribute));
 
-    internal static bool IsSemanticalySameAttribute(this AttributeData? attribute, string attributeFullName)
+    internal static bool IsSemanticallySameAttribute(this AttributeData? attribute, string attributeFullName)
         => attribute?.AttributeClass?.ToDisplayString() == attributeFullName;
 
     internal static bool IsAnnotatedByAttribute(this ISymbol symbol, string attributeFullName)
-        => symbol.GetAttributes().Any(attribute => attribute.IsSemanticalySameAttribute(attributeFullName));
+        => symbol.GetAttributes().Any(attribute => attribute.IsSemanticallySameAttribute(attributeFullName));
 
     private static AttributeData? GetAttribute(this ISymbol symbol, string attributeFullName)
-        => symbol.GetAttributes().FirstOrDefault(attribute => attribute.IsSemanticalySameAttribute(attributeFullName));
+        => symbol.GetAttributes().FirstOrDefault(attribute => attribute.IsSemanticallySameAttribute(attributeFullName));
 
     private static T? GetConstructorArgument<T>(this AttributeData? attribute, int index, T? defaultValue)
         => attribute is not null && attribute.ConstructorArguments.Length > index && attribute.ConstructorArguments[index].Value is T value

@@ -17,7 +17,7 @@ namespace JavaInterop.SourceGenerator.Helpers
         public static bool IsSupportedJavaType(this ITypeSymbol typeSymbol,
             [NotNullWhen(returnValue: false)] out UnsupportedTypeReason? reason)
         {
-            var (isSuported, reasonOfNotSupported) = typeSymbol.SpecialType switch
+            var (isSupported, reasonOfNotSupported) = typeSymbol.SpecialType switch
             {
                 SpecialType.System_Boolean => (true, default(UnsupportedTypeReason?)),
                 SpecialType.System_Char => (true, default(UnsupportedTypeReason?)),
@@ -74,7 +74,7 @@ namespace JavaInterop.SourceGenerator.Helpers
                 _ => (false, UnsupportedTypeReason.UnsupportedType)
             };
             reason = reasonOfNotSupported;
-            return isSuported;
+            return isSupported;
         }
 
         public static ParameterOrReturnTypeDto BuildTypeDto(ITypeSymbol typeSymbol)
@@ -250,7 +250,7 @@ namespace JavaInterop.SourceGenerator.Helpers
             return result.Substring(0, lastIndexOfDot + 1).ToLower() + result.Substring(lastIndexOfDot + 1);
         }
 
-        private static ArrayTypeMetadata ResolvePrimitiveArrayMetadata(ITypeSymbol typeSymbol, int contaninedInDimensions = 0)
+        private static ArrayTypeMetadata ResolvePrimitiveArrayMetadata(ITypeSymbol typeSymbol, int containedInDimensions = 0)
         {
             var (_, javaElementTypeType) = GetArrayElementType(typeSymbol);
 
@@ -258,7 +258,7 @@ namespace JavaInterop.SourceGenerator.Helpers
                 throw new InvalidOperationException(
                     "Only primitive types should be type parameters of JavaPrimitiveTypeArrayProxy");
 
-            return new ArrayTypeMetadata(NumberDimensions: contaninedInDimensions + 1,
+            return new ArrayTypeMetadata(NumberDimensions: containedInDimensions + 1,
                 ElementType: javaElementTypeType, null);
         }
 

@@ -17,9 +17,9 @@ using Microsoft.CodeAnalysis.CSharp.Syntax;
 namespace JavaInterop.SourceGenerator.Helpers;
 internal static class DtosFactory
 {
-    internal static JavaInstanceClassDto BuildInterfaceDefaltImplementationClassDto(this JavaInterfaceDto interfaceDto)
+    internal static JavaInstanceClassDto BuildInterfaceDefaultImplementationClassDto(this JavaInterfaceDto interfaceDto)
     {
-        var defaultImplementationClassCsharpFullNameSpaceless = (interfaceDto.IsInGlobalNamespace ? "" : interfaceDto.CsharpContaingNamespace + ".") + JniNames.BuildDefaultInterfaceImplementationTypename(interfaceDto);
+        var defaultImplementationClassCsharpFullNameSpaceless = (interfaceDto.IsInGlobalNamespace ? "" : interfaceDto.CsharpContainingNamespace + ".") + JniNames.BuildDefaultInterfaceImplementationTypename(interfaceDto);
 
         return new JavaInstanceClassDto(
             new ProxyTypeIdentifier(interfaceDto.ProxyTypeIndentifier.JavaFullTypeName, defaultImplementationClassCsharpFullNameSpaceless),

@@ -31,25 +31,25 @@ public static partial class JniJavaInteropGenerator
         statements.Add(initClassStatement);
         if (classDto is JavaInstanceClassDto instanceClassDto)
         {
-            var ctoFieldsInitializations = CtorGenerator.GenerateJniCtorFieldsiInitializations(instanceClassDto.Ctors.GetArray())
+            var ctoFieldsInitializations = CtorGenerator.GenerateJniCtorFieldsInitializations(instanceClassDto.Ctors.GetArray())
                 .Select(ass => SyntaxFactory.ExpressionStatement(ass)).ToList();
             statements.AddRange(ctoFieldsInitializations);
         }
         return statements.ToArray();
     }
 
-    public static MemberDeclarationSyntax[] GenerateClassPreambule(JavaStaticClassDto classDto)
+    public static MemberDeclarationSyntax[] GenerateClassPreamble(JavaStaticClassDto classDto)
     {
-        List<MemberDeclarationSyntax> preambule = new(2);
-        preambule.Add(GenerateJavaTypeField());
-        preambule.Add(GenerateGetJavaTypeNameProperty(classDto));
+        List<MemberDeclarationSyntax> preamble = new(2);
+        preamble.Add(GenerateJavaTypeField());
+        preamble.Add(GenerateGetJavaTypeNameProperty(classDto));
         if (classDto is JavaInstanceClassDto instanceClassDto)
         {
-            preambule.AddRange(GenerateJavaObjectProperty());
+            preamble.AddRange(GenerateJavaObjectProperty());
             var utilityCtors = CtorGenerator.GenerateUtilityCtors(instanceClassDto);
-            preambule.AddRange(utilityCtors);
+            preamble.AddRange(utilityCtors);
         }
-        return preambule.ToArray();
+        return preamble.ToArray();
     }
 
     public static MemberDeclarationSyntax[] GenerateCtor(JavaProxyCtorDto ctorDto, string nonQualifiedCsharpTypeName)
@@ -129,15 +129,15 @@ public static partial class JniJavaInteropGenerator
                 baseTypeSyntax}));
     }
 
-    public static ClassDeclarationSyntax GenerateInstaceClassProxy(JavaInstanceClassDto typeDto)
+    public static ClassDeclarationSyntax GenerateInstanceClassProxy(JavaInstanceClassDto typeDto)
     {
         var privateCtor = SyntaxFactory.ConstructorDeclaration(typeDto.CsharpNonQualifiedTypeName)
            .WithModifiers(SyntaxFactory.TokenList(SyntaxFactory.Token(SyntaxKind.StaticKeyword)))
            .WithBody(SyntaxFactory.Block(GenerateBodyOfStaticCtor(typeDto)));
 
-        var preambule = GenerateClassPreambule(typeDto);
-        var members = new List<MemberDeclarationSyntax>(1 + preambule.Length);
-        members.AddRange(preambule);
+        var preamble = GenerateClassPreamble(typeDto);
+        var members = new List<MemberDeclarationSyntax>(1 + preamble.Length);
+        members.AddRange(preamble);
         members.Add(GenerateGetJavaTypeMethod(typeDto.ProxyTypeIndentifier));
         HashSet<string> existingMethods = new(StringComparer.Ordinal);
         foreach(var method in typeDto.JavaImportMethods)
@@ -166,7 +166,7 @@ public static partial class JniJavaInteropGenerator
                 .WithTypeArgumentList(SyntaxFactory.TypeArgumentList(
                     SyntaxFactory.SingletonSeparatedList((TypeSyntax)SyntaxFactory.IdentifierName(interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName))))))))
 
-            .AddMembers(InterfaceGenerator.GenerateImpletationsDictionary(interfaceDto))
+            .AddMembers(InterfaceGenerator.GenerateImplementationsDictionary(interfaceDto))
             .AddMembers(InterfaceGenerator.GenerateJavaTypeField(interfaceDto))
             .AddMembers(InterfaceGenerator.GenerateDefaultInterfaceImplementationField(interfaceDto))
             .AddMembers(GenerateGetJavaTypeMethod(interfaceDto.ProxyTypeIndentifier))
@@ -177,7 +177,7 @@ public static partial class JniJavaInteropGenerator
 
     public static ClassDeclarationSyntax GenerateInterfaceDefaultImplementation(JavaInterfaceDto interfaceDto, JavaInstanceClassDto defaultInterfaceClassProxyDto)
     {
-        return GenerateInstaceClassProxy(defaultInterfaceClassProxyDto).AddBaseListTypes(
+        return GenerateInstanceClassProxy(defaultInterfaceClassProxyDto).AddBaseListTypes(
             SyntaxFactory.SimpleBaseType(SyntaxFactory.IdentifierName("global::" + interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName)));
     }
 }

@@ -74,7 +74,7 @@ public static class JniNames
         public const string GetProxyTypeRecord = "GetProxyTypeRecord";
         public const string InvokeCreateInterfaceProxy = "InvokeCreateInterfaceProxy";
 
-        public const string UnsafeCreateInstace = "UnsafeCreateInstace";
+        public const string UnsafeCreateInstance = "UnsafeCreateInstance";
         public const string GetJavaType = "GetJavaType";
     }
     internal static class Fields

@@ -9,7 +9,7 @@ namespace JavaInterop.SourceGenerator.JNI
     {
         private const string Object = "Object";
         
-        public static string ToPartOfJniMehtodName(this ParameterOrReturnTypeDto typeDto) =>
+        public static string ToPartOfJniMethodName(this ParameterOrReturnTypeDto typeDto) =>
             typeDto.Type switch
             {
                 JavaInteropType.Void => "Void",

@@ -24,7 +24,7 @@ internal static class PanamaJavaInteropGenerator
     private static string StubFieldName(JavaImportMethodDto methodDto) => "panama" + methodDto.MarshalledJavaName;
 
     // Panama methods need no shared members: each one has its stub field.
-    public static MemberDeclarationSyntax[] GenerateClassPreambule(JavaStaticClassDto classDto) => Array.Empty<MemberDeclarationSyntax>();
+    public static MemberDeclarationSyntax[] GenerateClassPreamble(JavaStaticClassDto classDto) => Array.Empty<MemberDeclarationSyntax>();
 
     ////  panamaadd_II = global::JavaInterop.Panama.PanamaCallbackHelpers.BuildPanamaStub("pkg.Foo", "add", "(II)I");
     public static StatementSyntax[] GenerateBodyOfStaticCtor(JavaStaticClassDto classDto)

@@ -278,9 +278,9 @@ namespace JavaInterop.SourceGenerator.Resources {
         /// <summary>
         ///   Looks up a localized string similar to The &apos;{0}&apos; keyword is not supported on &apos;{1}&apos; attributed methods..
         /// </summary>
-        internal static string KeywordNotSupportedImportMethodDesription {
+        internal static string KeywordNotSupportedImportMethodDescription {
             get {
-                return ResourceManager.GetString("KeywordNotSupportedImportMethodDesription", resourceCulture);
+                return ResourceManager.GetString("KeywordNotSupportedImportMethodDescription", resourceCulture);
             }
         }
         

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using JavaInterop.Common.Exceptions;
 using JavaInterop.JNI.Exceptions;
 using JavaInterop.JNI.InvocationAPI;
-using JavaInterop.JNI.JNIfunctions;
+using JavaInterop.JNI.JNIFunctions;
 using JavaInterop.JNI.JNITypes;
 using JavaInterop.JNI.SafeHandles;
 
@@ -17,7 +17,7 @@ public class JavaPrimitiveTypeArray<TElem> : JavaObject where TElem : unmanaged
     private static PrimitiveArrayJniFunctions<TElem> _primitiveArrayJniFunctions
         = (PrimitiveArrayJniFunctions<TElem>)JNIPrimitiveArrayFunctionTable.Table[typeof(TElem)];
 
-    private JavaPrimitiveArrayElements _arrayElemenentsRef;
+    private JavaPrimitiveArrayElements _arrayElementsRef;
 
     private bool disposed;
 
@@ -28,7 +28,7 @@ public class JavaPrimitiveTypeArray<TElem> : JavaObject where TElem : unmanaged
 
     internal override JniObjectSafeHandle Instance => ArrayInstance;
 
-    private int? _lenght;
+    private int? _length;
 
     /// <summary>
     /// Gets array size. First time it's cached so don't change the array length outside the instance after the first use of this property,
@@ -38,12 +38,12 @@ public class JavaPrimitiveTypeArray<TElem> : JavaObject where TElem : unmanaged
     {
         get
         {
-            if(_lenght is null)
+            if(_length is null)
             {
-                _lenght = _env.GetArrayLength(ArrayInstance);
+                _length = _env.GetArrayLength(ArrayInstance);
             }
 
-            return _lenght.Value;
+            return _length.Value;
         }
     }
 
@@ -56,29 +56,29 @@ public class JavaPrimitiveTypeArray<TElem> : JavaObject where TElem : unmanaged
     internal JavaPrimitiveTypeArray(int size)
     {
         _arrayInstance = _primitiveArrayJniFunctions.NewPrimitiveArray(_env, size);
-        _lenght = size;
+        _length = size;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal JavaPrimitiveArrayElements LoadArrayElements()
     {
-        if (_arrayElemenentsRef != null && !_arrayElemenentsRef.Disposed)
+        if (_arrayElementsRef != null && !_arrayElementsRef.Disposed)
         {
             throw new JavaInteropException(
                 "Cannot load array elements while the elements of this array are already held. Dispose previously loaded elements first");
         }
 
-        _arrayElemenentsRef = new JavaPrimitiveArrayElements(this);
+        _arrayElementsRef = new JavaPrimitiveArrayElements(this);
 
-        return _arrayElemenentsRef;
+        return _arrayElementsRef;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal void ReleaseArrayElements()
     {
-        if(_arrayElemenentsRef != null)
+        if(_arrayElementsRef != null)
         {
-            _arrayElemenentsRef.Dispose();
+            _arrayElementsRef.Dispose();
         }
     }
 
@@ -96,9 +96,9 @@ public class JavaPrimitiveTypeArray<TElem> : JavaObject where TElem : unmanaged
 
     protected override void Dispose(bool disposing)
     {
-        if (_arrayElemenentsRef != null)
+        if (_arrayElementsRef != null)
         {
-            _arrayElemenentsRef.Dispose();
+            _arrayElementsRef.Dispose();
         }
 
         base.Dispose(disposing);

@@ -46,7 +46,7 @@ public class JavaLangObjectProxy : JavaProxyBase, IJavaProxy<JavaLangObjectProxy
     protected JavaLangObjectProxy(JniEmptyCtorMarker marker) { }
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    protected static JavaTypes.JavaObject UnsafeCreateInstace(JniInternalMarker marker, JniLocalRef javaObjectPtr)
+    protected static JavaTypes.JavaObject UnsafeCreateInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
         var jniObject = new JniObjectSafeHandle(javaObjectPtr);
         return new JavaTypes.JavaObject(jniObject);
@@ -55,7 +55,7 @@ public class JavaLangObjectProxy : JavaProxyBase, IJavaProxy<JavaLangObjectProxy
     [EditorBrowsable(EditorBrowsableState.Never)]
     static JavaLangObjectProxy IJavaProxy<JavaLangObjectProxy>.CreateProxyInstance(JniInternalMarker marker, JniLocalRef javaObjectPtr)
     {
-        var javaObject = UnsafeCreateInstace(marker, javaObjectPtr);
+        var javaObject = UnsafeCreateInstance(marker, javaObjectPtr);
         return new JavaLangObjectProxy(marker, javaObject);
     }
 

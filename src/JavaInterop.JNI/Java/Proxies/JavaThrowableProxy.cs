@@ -27,7 +27,7 @@ internal class JavaThrowable : JavaProxyBase
     [EditorBrowsable(EditorBrowsableState.Never)]
     public override JavaTypes.JavaObject Instance => _instance;
 
-    #region ProxyInstaceCreation
+    #region ProxyInstanceCreation
     internal JavaThrowable(JniThrowableSafeHandle safeHandle)
     {
         _instance = new JavaTypes.JavaObject((JniObjectSafeHandle)safeHandle);

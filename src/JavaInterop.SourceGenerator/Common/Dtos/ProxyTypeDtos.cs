@@ -16,7 +16,7 @@ public abstract record JavaProxyTypeDto(
     public string CsharpNonQualifiedTypeName
         => ProxyTypeIndentifier.CsharpFullTypeName.Substring(ProxyTypeIndentifier.CsharpFullTypeName.LastIndexOf('.') + 1);
 
-    public string CsharpContaingNamespace
+    public string CsharpContainingNamespace
         => IsInGlobalNamespace ? "" : ProxyTypeIndentifier.CsharpFullTypeName.Substring(0, ProxyTypeIndentifier.CsharpFullTypeName.LastIndexOf('.'));
 }
 

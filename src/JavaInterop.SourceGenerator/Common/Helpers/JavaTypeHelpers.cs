@@ -29,25 +29,25 @@ namespace JavaInterop.SourceGenerator.Common.Helpers
                 => ObjectTypePrefix + javaFullTypeName.Replace('.', '/') + ObjectTypeSuffix;
 
             public static string ArrayType(ArrayTypeMetadata arrayTypeMetadata)
-                => new string(ArrayTypePrefix, arrayTypeMetadata.NumberDimensions) + ToJavaTypeRepresentaion(arrayTypeMetadata.ElementType, new ProxyTypeMetadata(arrayTypeMetadata.NonPrimitiveElementJavaFullTypeName ?? ""));
+                => new string(ArrayTypePrefix, arrayTypeMetadata.NumberDimensions) + ToJavaTypeRepresentation(arrayTypeMetadata.ElementType, new ProxyTypeMetadata(arrayTypeMetadata.NonPrimitiveElementJavaFullTypeName ?? ""));
         }
 
-        public static string BuildJavaMethodSignature(MethodParameterDto[] paramterDtos, ParameterOrReturnTypeDto returnType)
+        public static string BuildJavaMethodSignature(MethodParameterDto[] parameterDtos, ParameterOrReturnTypeDto returnType)
         {
             StringBuilder stringBuilder = new StringBuilder("(");
 
-            foreach (var paramterDto in paramterDtos)
+            foreach (var parameterDto in parameterDtos)
             {
-                stringBuilder.Append(ToJavaTypeRepresentaion(paramterDto.ParameterType.Type, paramterDto.ParameterType.Metadata));
+                stringBuilder.Append(ToJavaTypeRepresentation(parameterDto.ParameterType.Type, parameterDto.ParameterType.Metadata));
             }
 
             stringBuilder.Append(")");
-            stringBuilder.Append(ToJavaTypeRepresentaion(returnType.Type, returnType.Metadata));
+            stringBuilder.Append(ToJavaTypeRepresentation(returnType.Type, returnType.Metadata));
 
             return stringBuilder.ToString();
         }
 
-        internal static string ToJavaTypeRepresentaion(JavaInteropType javaInteropType, ParameterOrReturnTypeMetadata metadata)
+        internal static string ToJavaTypeRepresentation(JavaInteropType javaInteropType, ParameterOrReturnTypeMetadata metadata)
         {
             return javaInteropType switch
             {

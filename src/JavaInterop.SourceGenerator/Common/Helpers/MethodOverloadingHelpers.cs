@@ -16,7 +16,7 @@ namespace JavaInterop.SourceGenerator.Common.Helpers
 
             foreach (var param in parameters)
             {
-                stringBuilder.Append(MethodOverloadingHelpers.ToCustomTypeRepresentaion(param.ParameterType.Type, param.ParameterType.Metadata));
+                stringBuilder.Append(MethodOverloadingHelpers.ToCustomTypeRepresentation(param.ParameterType.Type, param.ParameterType.Metadata));
             }
 
             var result = stringBuilder.ToString();
@@ -51,10 +51,10 @@ namespace JavaInterop.SourceGenerator.Common.Helpers
                 => ObjectTypePrefix + javaFullTypeName.Replace('.', '_') + ObjectTypeSuffix;
 
             public static string ArrayType(ArrayTypeMetadata arrayTypeMetadata)
-                => new string(ArrayTypePrefix, arrayTypeMetadata.NumberDimensions) + MethodOverloadingHelpers.ToCustomTypeRepresentaion(arrayTypeMetadata.ElementType, new ProxyTypeMetadata(arrayTypeMetadata.NonPrimitiveElementJavaFullTypeName ?? ""));
+                => new string(ArrayTypePrefix, arrayTypeMetadata.NumberDimensions) + MethodOverloadingHelpers.ToCustomTypeRepresentation(arrayTypeMetadata.ElementType, new ProxyTypeMetadata(arrayTypeMetadata.NonPrimitiveElementJavaFullTypeName ?? ""));
         }
 
-        internal static string ToCustomTypeRepresentaion(JavaInteropType javaInteropType, ParameterOrReturnTypeMetadata metadata)
+        internal static string ToCustomTypeRepresentation(JavaInteropType javaInteropType, ParameterOrReturnTypeMetadata metadata)
         {
             return javaInteropType switch
             {

@@ -14,7 +14,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
 {
     internal static class CtorGenerator
     {
-        internal static AssignmentExpressionSyntax[] GenerateJniCtorFieldsiInitializations(JavaProxyCtorDto[] ctorDtos)
+        internal static AssignmentExpressionSyntax[] GenerateJniCtorFieldsInitializations(JavaProxyCtorDto[] ctorDtos)
         {
             return ctorDtos.Select((JavaProxyCtorDto ctorDto) => GenerateJniCtorFieldInitialization(ctorDto)).ToArray();
         }
@@ -418,7 +418,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
                                 (
                                     SF.InvocationExpression
                                     (
-                                        SF.IdentifierName("UnsafeCreateInstace")
+                                        SF.IdentifierName("UnsafeCreateInstance")
                                     )
                                     .WithArgumentList
                                     (

@@ -21,7 +21,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
         private static MemberDeclarationSyntax Member(string code) => SF.ParseMemberDeclaration(code)!;
 
         ////  private static readonly Dictionary<string, ProxyCreator> _interfaceImplementations = new() { { "pkg.Impl", new ProxyCreator(global::Ns.ImplProxy.CreateProxyInstanceForInterface) } };
-        internal static MemberDeclarationSyntax GenerateImpletationsDictionary(JavaInterfaceDto interfaceDto)
+        internal static MemberDeclarationSyntax GenerateImplementationsDictionary(JavaInterfaceDto interfaceDto)
         {
             var entries = interfaceDto.Implementations.Select(implementation =>
                 $"{{ \"{implementation.JavaFullTypeName}\", {ProxyCreatorOf("global::" + implementation.CsharpFullTypeName)} }}");
@@ -34,7 +34,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
 
         internal static MemberDeclarationSyntax GenerateDefaultInterfaceImplementationField(JavaInterfaceDto interfaceDto)
             => Member($"private static readonly {JniNames.Types.ProxyCreator} {JniNames.Fields.DefaultInterfaceImplementation} = " +
-                $"{ProxyCreatorOf("global::" + interfaceDto.BuildInterfaceDefaltImplementationClassDto().ProxyTypeIndentifier.CsharpFullTypeName)};");
+                $"{ProxyCreatorOf("global::" + interfaceDto.BuildInterfaceDefaultImplementationClassDto().ProxyTypeIndentifier.CsharpFullTypeName)};");
 
         internal static MemberDeclarationSyntax GenerateGetProxyTypeRecordMethod(JavaInterfaceDto interfaceDto)
             => Member($"static {JniNames.Types.ProxyCreator} {JniNames.Types.IJavaInterface}<{InterfaceType(interfaceDto)}>.{JniNames.Methods.GetProxyTypeRecord}(string {JniNames.Params.JavaTypeName}) => " +

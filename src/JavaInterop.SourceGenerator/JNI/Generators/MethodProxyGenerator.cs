@@ -32,7 +32,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
         private static StatementSyntax GenerateJniCall(JavaImportMethodDto methodDto)
         {
             var target = methodDto.IsStatic ? JniNames.Fields.JavaTypeField : JniNames.Fields.Instance;
-            var jniMethod = $"{target}.Call{(methodDto.IsStatic ? "Static" : "")}{methodDto.ReturnType.ToPartOfJniMehtodName()}Method";
+            var jniMethod = $"{target}.Call{(methodDto.IsStatic ? "Static" : "")}{methodDto.ReturnType.ToPartOfJniMethodName()}Method";
             var arguments = $"({JniNames.BuildJniFieldName(methodDto)}.{CommonNames.Value}, {CommonNames.Args})";
 
             var call = methodDto.ReturnType.Type switch

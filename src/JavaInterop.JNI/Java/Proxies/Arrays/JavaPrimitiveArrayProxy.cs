@@ -109,9 +109,9 @@ public sealed class JavaPrimitiveArrayProxy<TElem> : JavaLangObjectProxy, IJavaP
     /// <returns>New array with the range of values from the original array</returns>
     public TElem[] GetCopyOfRange(Range range)
     {
-        (int offset, int lenght) = range.GetOffsetAndLength(_arrayInstance.Length);
+        (int offset, int length) = range.GetOffsetAndLength(_arrayInstance.Length);
 
-        return _arrayInstance.GetArrayRegion(offset, lenght);
+        return _arrayInstance.GetArrayRegion(offset, length);
     }
 
     public void SetRange(TElem[] elements, int startIndex = 0)
