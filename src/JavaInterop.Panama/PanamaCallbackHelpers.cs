@@ -21,14 +21,14 @@ public static class PanamaCallbackHelpers {
 	}
 
 	[EditorBrowsable (EditorBrowsableState.Never)]
-	public static PanamaStub BuildPanamaStub (string containingjavaTypeName, string methodName, string methodSignature)
+	public static PanamaStub BuildPanamaStub (string containingJavaTypeName, string methodName, string methodSignature)
 	{
 		if (jni_buildPanamaStub.IsDefault)
 			jni_buildPanamaStub = _panamaCallbackHelpersType.GetStaticMethodID("buildPanamaStub", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)J");
-		var containingjavaTypeNameValue = JavaString.StringToJniValueLocal(containingjavaTypeName);
+		var containingJavaTypeNameValue = JavaString.StringToJniValueLocal(containingJavaTypeName);
 		var methodNameValue = JavaString.StringToJniValueLocal(methodName);
 		var methodSignatureValue = JavaString.StringToJniValueLocal(methodSignature);
-		JniValue[] @__arguments = [containingjavaTypeNameValue, methodNameValue, methodSignatureValue];
+		JniValue[] @__arguments = [containingJavaTypeNameValue, methodNameValue, methodSignatureValue];
 		return new PanamaStub (_panamaCallbackHelpersType.CallStaticLongMethod (jni_buildPanamaStub, @__arguments));
 	}
 }

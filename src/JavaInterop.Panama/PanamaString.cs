@@ -23,10 +23,10 @@ public static class PanamaStringHelpers {
 
 	public static unsafe string ToCsharpString (this PanamaString panamaString)
 	{
-		var length = *(long*)(ulong)panamaString.Address;
+		var length = *(long*)panamaString.Address;
 		if (length > int.MaxValue)
 			throw new Panama.Exceptions.JavaInteropPanamaException ("Java returned the length of string that does not fit to integer.");
-		var bytes = new Span<byte> ((void*)(ulong)(panamaString.Address + 8), (int)length);
+		var bytes = new Span<byte> ((void*)(panamaString.Address + 8), (int)length);
 		return UTF_16_LE.GetString (bytes);
 	}
 }

@@ -70,13 +70,13 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
 
         var csharpInterfaceImpl = instanceClassProxies
                                 .Select((dto, ct) => dto.CsharpFullTypeNamesOfImplementedInterfaces
-                                        .Select(csharpInterface => new InterfaceImplementation(csharpInterface, dto.ProxyTypeIndentifier)))
+                                        .Select(csharpInterface => new InterfaceImplementation(csharpInterface, dto.ProxyTypeIdentifier)))
                                 .SelectMany((list, ct) => list);
 
         var usedSyntax = instanceClassProxies
           .Collect()
           .SelectMany((dtos, ct) => dtos
-                                      .GroupBy(classProxy => classProxy.ProxyTypeIndentifier.CsharpFullTypeName)
+                                      .GroupBy(classProxy => classProxy.ProxyTypeIdentifier.CsharpFullTypeName)
                                       .Select(group =>
                                       {
                                           var classProxy = group.First();
@@ -97,14 +97,14 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
     {
         var interfaceProxies = proxyTypesProvider.SelectDtosBySubtype<JavaInterfaceDto>().Collect();
         var usedSyntax = interfaceProxies.Combine(interfaceImplementations.Collect())
-                                                .Select((tupple, ct) => tupple.Item1
-                                                    .GroupBy(classProxy => classProxy.ProxyTypeIndentifier.CsharpFullTypeName)
+                                                .Select((tuple, ct) => tuple.Item1
+                                                    .GroupBy(classProxy => classProxy.ProxyTypeIdentifier.CsharpFullTypeName)
                                                     .Select(group =>
                                                     {
                                                         var groupRepresentative = group.First();
                                                         var methods = group
                                                                         .SelectMany<JavaInterfaceDto, JavaImportMethodDto>(classDto => classDto.JavaImportMethods).ToArray();
-                                                        var implementations = tupple.Item2.Where(ifaceImplementation => ifaceImplementation.CsharpInterfaceFullTypeName.Equals(groupRepresentative.ProxyTypeIndentifier.CsharpFullTypeName)).Select(ifaceImplementation => ifaceImplementation.TypeImplementingInterface).ToArray();  // Select all implementation o ethis interface
+                                                        var implementations = tuple.Item2.Where(ifaceImplementation => ifaceImplementation.CsharpInterfaceFullTypeName.Equals(groupRepresentative.ProxyTypeIdentifier.CsharpFullTypeName)).Select(ifaceImplementation => ifaceImplementation.TypeImplementingInterface).ToArray();  // Select all implementation o ethis interface
                                                         return groupRepresentative.CloneWithMethodsAndImplementations(methods!, implementations);
                                                     })
           ).SelectMany((list, ct) => list).Select((typeDto, cancelationToken) => GenerateInterfaceProxy(typeDto));
@@ -209,9 +209,9 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
             }
             
             // Allow user to overrid  used technology with attribute argument only through JavaProxyTypeDto
-            var typeSymbol = DtosFactory.BuildJavaProxyTypeDto(classSymbol, syntaxNode, methodList.ToArray(), ctorsList.ToArray(), classArgs, implementedInterfaces);
+            var typeDto = DtosFactory.BuildJavaProxyTypeDto(classSymbol, syntaxNode, methodList.ToArray(), ctorsList.ToArray(), classArgs, implementedInterfaces);
 
-            return ProxyDtoOrDiagnostics.FromProxyAndDiagnostics(isValidProxy, typeSymbol, diags);
+            return ProxyDtoOrDiagnostics.FromProxyAndDiagnostics(isValidProxy, typeDto, diags);
         }
         else if (unboundAttribute.IsSemanticallySameAttribute(Names._javaInterfaceProxyAttributeFullName))
         {
@@ -240,7 +240,7 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
                 {
                     if (methodSymbol.IsAnnotatedByAttribute(Names._javaImportCtorAttributeFullName)) // Static ctor for passed java object
                     {
-                        var diag = Diagnostic.Create(JavaImportDiagnostics.JavaCtorImporMethodCannotBeInInterface, methodSyntax.Identifier.GetLocation(), methodSyntax.Identifier);
+                        var diag = Diagnostic.Create(JavaImportDiagnostics.JavaCtorImportMethodCannotBeInInterface, methodSyntax.Identifier.GetLocation(), methodSyntax.Identifier);
                         return ProxyDtoOrDiagnostics.FromDiagnostics(diag);
                     }
                     else if (interfaceArgs.JavaImportMode == JavaImportMode.Declared || methodSymbol.IsAnnotatedByAttribute(Names._javaImportAttributeFullName)) // Java native method binding
@@ -258,8 +258,8 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
                 }
             }
 
-            var typeSymbol = DtosFactory.BuildJavaInterfaceDto(classSymbol, syntaxNode, methodList.ToArray(), javaTypeName: interfaceArgs.JavaFullTypeName);
-            return ProxyDtoOrDiagnostics.FromProxyAndDiagnostics(isValidProxy, typeSymbol, diags);
+            var typeDto = DtosFactory.BuildJavaInterfaceDto(classSymbol, syntaxNode, methodList.ToArray(), javaTypeName: interfaceArgs.JavaFullTypeName);
+            return ProxyDtoOrDiagnostics.FromProxyAndDiagnostics(isValidProxy, typeDto, diags);
         }
         else if (unboundAttribute.IsSemanticallySameAttribute(Names._javaImportAttributeFullName) || unboundAttribute.IsSemanticallySameAttribute(Names._javaImportCtorAttributeFullName))
         {
@@ -333,14 +333,14 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
                   .AddMembers(staticCtor)
                   .AddMembers(classBody.ToArray());
 
-        return (NamespaceDeclaration(ParseName(typeDto.CsharpContainingNamespace)).AddMembers(classSyntax), $"{typeDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
+        return (NamespaceDeclaration(ParseName(typeDto.CsharpContainingNamespace)).AddMembers(classSyntax), $"{typeDto.ProxyTypeIdentifier.CsharpFullTypeName}.g.cs");
     }
     private static (NamespaceDeclarationSyntax, string fileName) GenerateInstanceClassProxy(JavaInstanceClassDto typeDto) // Instance class allways have instance parts - user can cast the reference to interface 
     {
         // Instance classes are allways bound to Jni since method access cache is used or method is marked as static native 
         var instanceClass = JniJavaInteropGenerator.GenerateInstanceClassProxy(typeDto);
 
-        return (NamespaceDeclaration(ParseName(typeDto.CsharpContainingNamespace)).AddMembers(instanceClass), $"{typeDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
+        return (NamespaceDeclaration(ParseName(typeDto.CsharpContainingNamespace)).AddMembers(instanceClass), $"{typeDto.ProxyTypeIdentifier.CsharpFullTypeName}.g.cs");
     }
 
     private static (NamespaceDeclarationSyntax, string fileName) GenerateInterfaceProxy(JavaInterfaceDto interfaceDto)
@@ -351,7 +351,7 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
 
         return (NamespaceDeclaration(ParseName(interfaceDto.CsharpContainingNamespace))
                     .AddMembers(interfaceDefinition)
-                    .AddMembers(defaultImplementationClass), $"{interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName}.g.cs");
+                    .AddMembers(defaultImplementationClass), $"{interfaceDto.ProxyTypeIdentifier.CsharpFullTypeName}.g.cs");
 
     }
 }

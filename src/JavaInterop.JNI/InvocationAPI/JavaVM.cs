@@ -205,12 +205,12 @@ public static partial class JavaVM
         {
             if (part.Contains("version"))
             {
-                var help = part.Split(' ', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
-                for (int i = 0; i < help.Length; i++)
+                var words = part.Split(' ', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                for (int i = 0; i < words.Length; i++)
                 {
-                    if (String.Equals(help[i], "version", StringComparison.OrdinalIgnoreCase) && i + 1 < help.Length)
+                    if (String.Equals(words[i], "version", StringComparison.OrdinalIgnoreCase) && i + 1 < words.Length)
                     {
-                        versionString = help[i + 1];
+                        versionString = words[i + 1];
                         break;
                     }
                 }

@@ -14,7 +14,7 @@ internal class JavaObjectArray<TElementProxy> : JavaObject
     private readonly JniObjectArraySafeHandle _arrayInstance;
     private static readonly JavaType _arrayElementType = TElementProxy.GetJavaType(JniInternalMarker.Instance);
     private int? _length;
-    public int Lenght
+    public int Length
     {
         get
         {

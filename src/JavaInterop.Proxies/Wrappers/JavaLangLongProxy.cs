@@ -32,7 +32,7 @@ namespace JavaInterop.Proxies.Wrappers
                 {
                     _value = LongValue();
                 }
-                return (long)_value!;
+                return _value.Value;
             }
         }
 

@@ -32,7 +32,7 @@ namespace JavaInterop.Proxies.Wrappers
                 {
                     _value = ShortValue();
                 }
-                return (short)_value!;
+                return _value.Value;
             }
         }
 

@@ -42,7 +42,7 @@ namespace JavaInterop.SourceGenerator.Diagnostics
                         isEnabledByDefault: true,
                         description: GetResourceString("InvalidJavaProxyCtorAttributedMethodDescription"));
 
-        public static readonly DiagnosticDescriptor JavaCtorImporMethodCannotBeInInterface =
+        public static readonly DiagnosticDescriptor JavaCtorImportMethodCannotBeInInterface =
         new DiagnosticDescriptor(
             id: Ids.InvalidJavaImportAttributeUsage,
             title: GetResourceString("InvalidJavaProxyCtorAttributeUsageTitle"),

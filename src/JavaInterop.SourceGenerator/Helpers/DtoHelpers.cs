@@ -34,7 +34,7 @@ internal static class DtoHelpers
     internal static JavaStaticClassDto CloneWithMethods(this JavaStaticClassDto classProxy, JavaImportMethodDto[] methodDtos)
     {
         return new JavaStaticClassDto(
-            classProxy.ProxyTypeIndentifier,
+            classProxy.ProxyTypeIdentifier,
             classProxy.Modifiers,
             classProxy.IsInGlobalNamespace,
             new EquatableArray<JavaImportMethodDto>(methodDtos));
@@ -44,7 +44,7 @@ internal static class DtoHelpers
     internal static JavaInstanceClassDto CloneWithMethodsAndCtors(this JavaInstanceClassDto classProxy, JavaImportMethodDto[] methodDtos, JavaProxyCtorDto[] ctors)
     {
         return new JavaInstanceClassDto(
-            classProxy.ProxyTypeIndentifier,
+            classProxy.ProxyTypeIdentifier,
             classProxy.Modifiers,
             classProxy.IsInGlobalNamespace,
             new EquatableArray<JavaImportMethodDto>(methodDtos),
@@ -57,7 +57,7 @@ internal static class DtoHelpers
     internal static JavaInterfaceDto CloneWithMethodsAndImplementations(this JavaInterfaceDto interfaceDto, JavaImportMethodDto[] methodDtos, ProxyTypeIdentifier[] implementations)
     {
         return new JavaInterfaceDto(
-            interfaceDto.ProxyTypeIndentifier,
+            interfaceDto.ProxyTypeIdentifier,
             interfaceDto.Modifiers,
             interfaceDto.IsInGlobalNamespace,
             new EquatableArray<JavaImportMethodDto>(methodDtos),
@@ -71,7 +71,7 @@ internal static class DtoHelpers
            .SelectDtosBySubtype<TDto>()
            .Collect()
            .SelectMany((dtos, ct) =>
-                dtos.GroupBy(classProxy => classProxy.ProxyTypeIndentifier.CsharpFullTypeName)
+                dtos.GroupBy(classProxy => classProxy.ProxyTypeIdentifier.CsharpFullTypeName)
                 .Select(group => groupMerger(group)));
     }
 

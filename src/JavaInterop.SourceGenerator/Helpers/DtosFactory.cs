@@ -22,7 +22,7 @@ internal static class DtosFactory
         var defaultImplementationClassCsharpFullNameSpaceless = (interfaceDto.IsInGlobalNamespace ? "" : interfaceDto.CsharpContainingNamespace + ".") + JniNames.BuildDefaultInterfaceImplementationTypename(interfaceDto);
 
         return new JavaInstanceClassDto(
-            new ProxyTypeIdentifier(interfaceDto.ProxyTypeIndentifier.JavaFullTypeName, defaultImplementationClassCsharpFullNameSpaceless),
+            new ProxyTypeIdentifier(interfaceDto.ProxyTypeIdentifier.JavaFullTypeName, defaultImplementationClassCsharpFullNameSpaceless),
             new EquatableArrayOfValueTypes<SyntaxKind>(interfaceDto.Modifiers.Where(mod => mod != SyntaxKind.PartialKeyword).ToArray()),
             interfaceDto.IsInGlobalNamespace,
             interfaceDto.JavaImportMethods,

@@ -25,15 +25,15 @@ public static partial class JniJavaInteropGenerator
                     SyntaxFactory.ArgumentList(
                         SyntaxFactory.SingletonSeparatedList(SyntaxFactory.Argument(
                             SyntaxFactory.LiteralExpression(SyntaxKind.StringLiteralExpression, SyntaxFactory.Literal(
-                                classDto.ProxyTypeIndentifier.JavaFullTypeName.Replace('.', '/')
+                                classDto.ProxyTypeIdentifier.JavaFullTypeName.Replace('.', '/')
                             ))))), null
                 )));
         statements.Add(initClassStatement);
         if (classDto is JavaInstanceClassDto instanceClassDto)
         {
-            var ctoFieldsInitializations = CtorGenerator.GenerateJniCtorFieldsInitializations(instanceClassDto.Ctors.GetArray())
-                .Select(ass => SyntaxFactory.ExpressionStatement(ass)).ToList();
-            statements.AddRange(ctoFieldsInitializations);
+            var ctorFieldsInitializations = CtorGenerator.GenerateJniCtorFieldsInitializations(instanceClassDto.Ctors.GetArray())
+                .Select(assignment => SyntaxFactory.ExpressionStatement(assignment)).ToList();
+            statements.AddRange(ctorFieldsInitializations);
         }
         return statements.ToArray();
     }
@@ -138,7 +138,7 @@ public static partial class JniJavaInteropGenerator
         var preamble = GenerateClassPreamble(typeDto);
         var members = new List<MemberDeclarationSyntax>(1 + preamble.Length);
         members.AddRange(preamble);
-        members.Add(GenerateGetJavaTypeMethod(typeDto.ProxyTypeIndentifier));
+        members.Add(GenerateGetJavaTypeMethod(typeDto.ProxyTypeIdentifier));
         HashSet<string> existingMethods = new(StringComparer.Ordinal);
         foreach(var method in typeDto.JavaImportMethods)
         {
@@ -164,12 +164,12 @@ public static partial class JniJavaInteropGenerator
             .WithBaseList(SyntaxFactory.BaseList(
                 SyntaxFactory.SingletonSeparatedList((BaseTypeSyntax)SyntaxFactory.SimpleBaseType(SyntaxFactory.GenericName(SyntaxFactory.Identifier(JniNames.Types.IJavaInterface))
                 .WithTypeArgumentList(SyntaxFactory.TypeArgumentList(
-                    SyntaxFactory.SingletonSeparatedList((TypeSyntax)SyntaxFactory.IdentifierName(interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName))))))))
+                    SyntaxFactory.SingletonSeparatedList((TypeSyntax)SyntaxFactory.IdentifierName(interfaceDto.ProxyTypeIdentifier.CsharpFullTypeName))))))))
 
             .AddMembers(InterfaceGenerator.GenerateImplementationsDictionary(interfaceDto))
             .AddMembers(InterfaceGenerator.GenerateJavaTypeField(interfaceDto))
             .AddMembers(InterfaceGenerator.GenerateDefaultInterfaceImplementationField(interfaceDto))
-            .AddMembers(GenerateGetJavaTypeMethod(interfaceDto.ProxyTypeIndentifier))
+            .AddMembers(GenerateGetJavaTypeMethod(interfaceDto.ProxyTypeIdentifier))
             .AddMembers(InterfaceGenerator.GenerateGetProxyTypeRecordMethod(interfaceDto))
             .AddMembers(InterfaceGenerator.GenerateCreateProxyInstanceMethod(interfaceDto))
             .AddMembers(InterfaceGenerator.CreateCreateProxyInstanceForInterfaceMethod(interfaceDto));
@@ -178,6 +178,6 @@ public static partial class JniJavaInteropGenerator
     public static ClassDeclarationSyntax GenerateInterfaceDefaultImplementation(JavaInterfaceDto interfaceDto, JavaInstanceClassDto defaultInterfaceClassProxyDto)
     {
         return GenerateInstanceClassProxy(defaultInterfaceClassProxyDto).AddBaseListTypes(
-            SyntaxFactory.SimpleBaseType(SyntaxFactory.IdentifierName("global::" + interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName)));
+            SyntaxFactory.SimpleBaseType(SyntaxFactory.IdentifierName("global::" + interfaceDto.ProxyTypeIdentifier.CsharpFullTypeName)));
     }
 }

@@ -32,7 +32,7 @@ internal static class PanamaJavaInteropGenerator
             .Where(methodDto => methodDto.UsesPanama())
             .GroupBy(StubFieldName)
             .Select(group => SF.ParseStatement(
-                $"{group.Key} = {_panamaCallbackHelpers}.BuildPanamaStub(\"{classDto.ProxyTypeIndentifier.JavaFullTypeName}\", \"{group.First().JavaMethodName}\", " +
+                $"{group.Key} = {_panamaCallbackHelpers}.BuildPanamaStub(\"{classDto.ProxyTypeIdentifier.JavaFullTypeName}\", \"{group.First().JavaMethodName}\", " +
                 $"\"{JavaTypeHelpers.BuildJavaMethodSignature(group.First().Parameters.GetArray(), group.First().ReturnType)}\");"))
             .ToArray();
 

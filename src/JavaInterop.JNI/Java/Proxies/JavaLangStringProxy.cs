@@ -59,7 +59,7 @@ public sealed class JavaLangStringProxy : JavaLangObjectProxy, IJavaProxy<JavaLa
     [EditorBrowsable(EditorBrowsableState.Never)]
     static JavaLangStringProxy IJavaProxy<JavaLangStringProxy>.CreateProxyInstanceForInterface(JniInternalMarker marker, JavaTypes.JavaObject javaObject)
     {
-        return new JavaLangStringProxy(marker, (JavaString)(object)javaObject);
+        return new JavaLangStringProxy(marker, (JavaString)javaObject);
     }
 
     [EditorBrowsable(EditorBrowsableState.Never)]

@@ -8,39 +8,39 @@ public record struct ProxyTypeIdentifier(string JavaFullTypeName, string CsharpF
 /// A C# type annotated as a Java proxy, with the Java import methods it declares.
 /// </summary>
 public abstract record JavaProxyTypeDto(
-    ProxyTypeIdentifier ProxyTypeIndentifier,
+    ProxyTypeIdentifier ProxyTypeIdentifier,
     EquatableArrayOfValueTypes<SyntaxKind> Modifiers,
     bool IsInGlobalNamespace,
     EquatableArray<JavaImportMethodDto> JavaImportMethods)
 {
     public string CsharpNonQualifiedTypeName
-        => ProxyTypeIndentifier.CsharpFullTypeName.Substring(ProxyTypeIndentifier.CsharpFullTypeName.LastIndexOf('.') + 1);
+        => ProxyTypeIdentifier.CsharpFullTypeName.Substring(ProxyTypeIdentifier.CsharpFullTypeName.LastIndexOf('.') + 1);
 
     public string CsharpContainingNamespace
-        => IsInGlobalNamespace ? "" : ProxyTypeIndentifier.CsharpFullTypeName.Substring(0, ProxyTypeIndentifier.CsharpFullTypeName.LastIndexOf('.'));
+        => IsInGlobalNamespace ? "" : ProxyTypeIdentifier.CsharpFullTypeName.Substring(0, ProxyTypeIdentifier.CsharpFullTypeName.LastIndexOf('.'));
 }
 
 public record JavaStaticClassDto(
-    ProxyTypeIdentifier ProxyTypeIndentifier,
+    ProxyTypeIdentifier ProxyTypeIdentifier,
     EquatableArrayOfValueTypes<SyntaxKind> Modifiers,
     bool IsInGlobalNamespace,
     EquatableArray<JavaImportMethodDto> JavaImportMethods)
-    : JavaProxyTypeDto(ProxyTypeIndentifier, Modifiers, IsInGlobalNamespace, JavaImportMethods);
+    : JavaProxyTypeDto(ProxyTypeIdentifier, Modifiers, IsInGlobalNamespace, JavaImportMethods);
 
 public record JavaInstanceClassDto(
-    ProxyTypeIdentifier ProxyTypeIndentifier,
+    ProxyTypeIdentifier ProxyTypeIdentifier,
     EquatableArrayOfValueTypes<SyntaxKind> Modifiers,
     bool IsInGlobalNamespace,
     EquatableArray<JavaImportMethodDto> JavaImportMethods,
     EquatableArray<JavaProxyCtorDto> Ctors,
     bool InheritsDirectlySystemObject,
     EquatableArray<string> CsharpFullTypeNamesOfImplementedInterfaces)
-    : JavaStaticClassDto(ProxyTypeIndentifier, Modifiers, IsInGlobalNamespace, JavaImportMethods);
+    : JavaStaticClassDto(ProxyTypeIdentifier, Modifiers, IsInGlobalNamespace, JavaImportMethods);
 
 public record JavaInterfaceDto(
-    ProxyTypeIdentifier ProxyTypeIndentifier,
+    ProxyTypeIdentifier ProxyTypeIdentifier,
     EquatableArrayOfValueTypes<SyntaxKind> Modifiers,
     bool IsInGlobalNamespace,
     EquatableArray<JavaImportMethodDto> JavaImportMethods,
     EquatableArray<ProxyTypeIdentifier> Implementations)
-    : JavaProxyTypeDto(ProxyTypeIndentifier, Modifiers, IsInGlobalNamespace, JavaImportMethods);
+    : JavaProxyTypeDto(ProxyTypeIdentifier, Modifiers, IsInGlobalNamespace, JavaImportMethods);

@@ -47,10 +47,10 @@ public static class DtosExtensions
 
     public static ParameterSyntax ToParameterSyntax(this MethodParameterDto parameterDto)
     {
-        return SyntaxFactory.Parameter(SyntaxFactory.Identifier(parameterDto.ParameterIdentifier)).WithType(parameterDto.ParameterType.ToTypeIndentifierSyntax());
+        return SyntaxFactory.Parameter(SyntaxFactory.Identifier(parameterDto.ParameterIdentifier)).WithType(parameterDto.ParameterType.ToTypeIdentifierSyntax());
     }
 
-    public static TypeSyntax ToTypeIndentifierSyntax(this ParameterOrReturnTypeDto typeDto)
+    public static TypeSyntax ToTypeIdentifierSyntax(this ParameterOrReturnTypeDto typeDto)
     {
         return SyntaxFactory.ParseTypeName($"{(JavaTypeHelpers.IsUserDefinedType(typeDto.Type) ? "global::" : "")}{typeDto.CsharpFullTypeName}");
     }
@@ -77,7 +77,7 @@ public static class DtosExtensions
 
     public static MethodDeclarationSyntax ToMethodDeclaration(this JavaImportMethodDto methodDto, BlockSyntax methodBody)
     {
-        return SyntaxFactory.MethodDeclaration(methodDto.ReturnType.ToTypeIndentifierSyntax(), methodDto.CsharpMethodName)
+        return SyntaxFactory.MethodDeclaration(methodDto.ReturnType.ToTypeIdentifierSyntax(), methodDto.CsharpMethodName)
             .WithModifiers(methodDto.Modifiers.GetArray().ToSyntaxTokenList())
             .WithParameterList(methodDto.Parameters.GetArray().ToParameterListSyntax())
             .WithBody(methodBody);

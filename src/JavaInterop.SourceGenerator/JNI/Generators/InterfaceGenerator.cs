@@ -13,7 +13,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
     /// </summary>
     internal static class InterfaceGenerator
     {
-        private static string InterfaceType(JavaInterfaceDto interfaceDto) => "global::" + interfaceDto.ProxyTypeIndentifier.CsharpFullTypeName;
+        private static string InterfaceType(JavaInterfaceDto interfaceDto) => "global::" + interfaceDto.ProxyTypeIdentifier.CsharpFullTypeName;
 
         private static string ProxyCreatorOf(string csharpFullTypeName)
             => $"new {JniNames.Types.ProxyCreator}({csharpFullTypeName}.{JniNames.Methods.CreateProxyInstanceForInterface})";
@@ -30,11 +30,11 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
         }
 
         internal static MemberDeclarationSyntax GenerateJavaTypeField(JavaInterfaceDto interfaceDto)
-            => Member($"private static readonly {JniNames.Types.JavaType} {JniNames.Fields.JavaTypeField} = new(\"{interfaceDto.ProxyTypeIndentifier.JavaFullTypeName.Replace('.', '/')}\");");
+            => Member($"private static readonly {JniNames.Types.JavaType} {JniNames.Fields.JavaTypeField} = new(\"{interfaceDto.ProxyTypeIdentifier.JavaFullTypeName.Replace('.', '/')}\");");
 
         internal static MemberDeclarationSyntax GenerateDefaultInterfaceImplementationField(JavaInterfaceDto interfaceDto)
             => Member($"private static readonly {JniNames.Types.ProxyCreator} {JniNames.Fields.DefaultInterfaceImplementation} = " +
-                $"{ProxyCreatorOf("global::" + interfaceDto.BuildInterfaceDefaultImplementationClassDto().ProxyTypeIndentifier.CsharpFullTypeName)};");
+                $"{ProxyCreatorOf("global::" + interfaceDto.BuildInterfaceDefaultImplementationClassDto().ProxyTypeIdentifier.CsharpFullTypeName)};");
 
         internal static MemberDeclarationSyntax GenerateGetProxyTypeRecordMethod(JavaInterfaceDto interfaceDto)
             => Member($"static {JniNames.Types.ProxyCreator} {JniNames.Types.IJavaInterface}<{InterfaceType(interfaceDto)}>.{JniNames.Methods.GetProxyTypeRecord}(string {JniNames.Params.JavaTypeName}) => " +

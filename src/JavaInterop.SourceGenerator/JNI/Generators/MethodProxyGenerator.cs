@@ -39,7 +39,7 @@ namespace JavaInterop.SourceGenerator.JNI.Generators
             {
                 var type when type.IsPrimitiveType() => jniMethod + arguments,
                 JavaInteropType.SystemString => $"{jniMethod}<{JniNames.Types.JavaLangStringProxy}>{arguments}?.{JniNames.Methods.ToCsharpString}()",
-                _ => $"{jniMethod}<{methodDto.ReturnType.ToTypeIndentifierSyntax().ToString().TrimEnd('?')}>{arguments}" // the type argument of a proxy constraint is not nullable
+                _ => $"{jniMethod}<{methodDto.ReturnType.ToTypeIdentifierSyntax().ToString().TrimEnd('?')}>{arguments}" // the type argument of a proxy constraint is not nullable
             };
 
             return SF.ParseStatement(methodDto.IsVoidMethod() ? $"{call};" : $"return {call};");

@@ -33,7 +33,7 @@ public partial class JavaObjectArrayProxy<TElementProxy> : JavaLangObjectProxy, 
 
     public static string JavaTypeName => _javaType.TypeName;
 
-    public int Lenght => _arrayInstance.Lenght;
+    public int Lenght => _arrayInstance.Length;
 
     static JavaObjectArrayProxy()
     {

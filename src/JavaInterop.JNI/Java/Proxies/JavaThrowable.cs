@@ -30,7 +30,7 @@ internal class JavaThrowable : JavaProxyBase
     #region ProxyInstanceCreation
     internal JavaThrowable(JniThrowableSafeHandle safeHandle)
     {
-        _instance = new JavaTypes.JavaObject((JniObjectSafeHandle)safeHandle);
+        _instance = new JavaTypes.JavaObject(safeHandle);
     }
     #endregion
 
