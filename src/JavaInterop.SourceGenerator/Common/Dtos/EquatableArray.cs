@@ -39,7 +39,7 @@ public readonly struct EquatableArray<T>(T[]? array) : IEquatable<EquatableArray
             return 0;
         }
         
-        var hashCode = new StrippedHashCode();
+        var hashCode = new HashCode();
 
         foreach (var item in local)
         {

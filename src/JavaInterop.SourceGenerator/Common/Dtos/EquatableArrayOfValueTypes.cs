@@ -50,7 +50,7 @@ public readonly struct EquatableArrayOfValueTypes<T>(T[]? array) : IEquatable<Eq
             return 0;
         }
         
-        var hashCode = new StrippedHashCode();
+        var hashCode = new HashCode();
 
         foreach (var item in local)
         {
