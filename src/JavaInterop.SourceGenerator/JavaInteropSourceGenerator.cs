@@ -314,13 +314,13 @@ public class JavaInteropSourceGenerator : IIncrementalGenerator
             switch (methodDto.MethodGenerationMode)
             {
                 case MethodGenerationMode.JniOnly:
-                    var hasOverloadedJniMethod = jniMethodDeclarationNames.Add(methodDto.MarshalledJavaName);
-                    var methodMarshallingSyntax = JniJavaInteropGenerator.GenerateMethod(methodDto, hasOverloadedJniMethod);
+                    var shouldGenerateJniField = jniMethodDeclarationNames.Add(methodDto.MarshalledJavaName);
+                    var methodMarshallingSyntax = JniJavaInteropGenerator.GenerateMethod(methodDto, shouldGenerateJniField);
                     classBody.AddRange(methodMarshallingSyntax);
                     break;
                 case MethodGenerationMode.PanamaOnly:
-                    var hasOverloadedPanamaMethod = panamaMethodDeclarationNames.Add(methodDto.MarshalledJavaName);
-                    var methodSyntax = PanamaJavaInteropGenerator.GenerateMethod(methodDto, hasOverloadedPanamaMethod);
+                    var shouldGeneratePanamaField = panamaMethodDeclarationNames.Add(methodDto.MarshalledJavaName);
+                    var methodSyntax = PanamaJavaInteropGenerator.GenerateMethod(methodDto, shouldGeneratePanamaField);
                     classBody.AddRange(methodSyntax);
                     break;
                 case MethodGenerationMode.PanamaAndJni:

@@ -36,9 +36,7 @@ internal static class DtosFactory
     internal static JavaProxyTypeDto? BuildJavaProxyTypeDto(ITypeSymbol typeSymbol, ClassDeclarationSyntax classSyntax, JavaImportMethodDto[] methodDtos, JavaProxyCtorDto[] ctors,
         JavaClassProxyAttributeArguments classProxyAttributeArgs, string[] implementedInterfacesProxies)
     {
-        var isStatic = typeSymbol.IsStatic;
-
-        return isStatic ? BuildJavaStaticClassDto(typeSymbol, classSyntax, methodDtos, classProxyAttributeArgs.JavaFullTypeName)
+        return typeSymbol.IsStatic ? BuildJavaStaticClassDto(typeSymbol, classSyntax, methodDtos, classProxyAttributeArgs.JavaFullTypeName)
                         : BuildJavaInstanceClassDto(typeSymbol, classSyntax, methodDtos, ctors, classProxyAttributeArgs.JavaFullTypeName, implementedInterfacesProxies);
     }
 
@@ -158,12 +156,11 @@ internal static class DtosFactory
         };
     }
 
-    internal static MethodParameterDto[] BuildParameterDtos(IMethodSymbol methodSymbol, MethodDeclarationSyntax methodsSyntax)
+    internal static MethodParameterDto[] BuildParameterDtos(IMethodSymbol methodSymbol, MethodDeclarationSyntax methodSyntax)
     {
-        var paramDtos = methodSymbol.Parameters.Zip(methodsSyntax.ParameterList.Parameters,
+        return methodSymbol.Parameters.Zip(methodSyntax.ParameterList.Parameters,
                 (symbol, syntax) => new MethodParameterDto(BuildTypeDto(symbol.Type), syntax.Identifier.ValueText))
         .ToArray();
-        return paramDtos;
     }
 
 }

@@ -2,57 +2,57 @@ using JavaInterop.SourceGenerator.Common.Dtos;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using System.Linq;
 using Microsoft.CodeAnalysis;
-using por = Microsoft.CodeAnalysis.CSharp.SyntaxFactory;
-using K = Microsoft.CodeAnalysis.CSharp.SyntaxKind;
+using SF = Microsoft.CodeAnalysis.CSharp.SyntaxFactory;
+using SK = Microsoft.CodeAnalysis.CSharp.SyntaxKind;
 
 namespace JavaInterop.SourceGenerator.Common.Helpers
 {
     public static class CodeGenHelpers
     {
         public static ArgumentSyntax BuildStringArgument(string argumentValue)
-            => por.Argument(por.LiteralExpression(K.StringLiteralExpression, por.Literal(argumentValue)));
+            => SF.Argument(SF.LiteralExpression(SK.StringLiteralExpression, SF.Literal(argumentValue)));
 
         public static ArgumentSyntax BuildAccessLazyValueArgument(string lazyFieldName)
-          => por.Argument(por.MemberAccessExpression(K.SimpleMemberAccessExpression, por.IdentifierName(lazyFieldName), por.IdentifierName(CommonNames.Value)));
+          => SF.Argument(SF.MemberAccessExpression(SK.SimpleMemberAccessExpression, SF.IdentifierName(lazyFieldName), SF.IdentifierName(CommonNames.Value)));
 
         public static GenericNameSyntax BuildLazyGenericSyntax(string typeParameterName)
-                    => por.GenericName(por.Identifier(CommonNames.Lazy))
-                        .WithTypeArgumentList(por.TypeArgumentList(por.SingletonSeparatedList<TypeSyntax>(por.IdentifierName(typeParameterName))));
+                    => SF.GenericName(SF.Identifier(CommonNames.Lazy))
+                        .WithTypeArgumentList(SF.TypeArgumentList(SF.SingletonSeparatedList<TypeSyntax>(SF.IdentifierName(typeParameterName))));
         
-        public static FieldDeclarationSyntax GenerateFieldDeclaration(string typeName, string fieldName, bool shouldBeNullable, params K[] modifiers)
+        public static FieldDeclarationSyntax GenerateFieldDeclaration(string typeName, string fieldName, bool shouldBeNullable, params SK[] modifiers)
         {
-            TypeSyntax type = por.IdentifierName(typeName);
+            TypeSyntax type = SF.IdentifierName(typeName);
 
-            TypeSyntax nullableType = shouldBeNullable == false ? type : por.NullableType(type);
+            TypeSyntax nullableType = shouldBeNullable == false ? type : SF.NullableType(type);
 
-            return por.FieldDeclaration(
-                   por.VariableDeclaration(nullableType)
+            return SF.FieldDeclaration(
+                   SF.VariableDeclaration(nullableType)
                        .WithVariables(
-                           por.SingletonSeparatedList(
-                               por.VariableDeclarator(
-                                    por.Identifier(fieldName)))))
+                           SF.SingletonSeparatedList(
+                               SF.VariableDeclarator(
+                                    SF.Identifier(fieldName)))))
                    .WithModifiers(
-                       por.TokenList(
-                           modifiers.Select(mod => por.Token(mod))
+                       SF.TokenList(
+                           modifiers.Select(mod => SF.Token(mod))
                        ));
         }
 
         public static SyntaxList<AttributeListSyntax> GenerateEditorBrowsableNeverAttribute()
-                    => por.SingletonList(
-                            por.AttributeList(
-                                por.SingletonSeparatedList(
-                                    por.Attribute(por.IdentifierName("global::System.ComponentModel.EditorBrowsable"))
+                    => SF.SingletonList(
+                            SF.AttributeList(
+                                SF.SingletonSeparatedList(
+                                    SF.Attribute(SF.IdentifierName("global::System.ComponentModel.EditorBrowsable"))
                                         .WithArgumentList(
-                                                por.AttributeArgumentList(
-                                                    por.SingletonSeparatedList(
-                                                        por.AttributeArgument(
-                                                             por.MemberAccessExpression(K.SimpleMemberAccessExpression, por.IdentifierName("global::System.ComponentModel.EditorBrowsableState"), por.IdentifierName("Never")))))))));
+                                                SF.AttributeArgumentList(
+                                                    SF.SingletonSeparatedList(
+                                                        SF.AttributeArgument(
+                                                             SF.MemberAccessExpression(SK.SimpleMemberAccessExpression, SF.IdentifierName("global::System.ComponentModel.EditorBrowsableState"), SF.IdentifierName("Never")))))))));
 
         public static GenericNameSyntax GenerateSimpleGenericName(string genericTypeName, string typeParameterName)
-            => por.GenericName(por.Identifier(genericTypeName))
+            => SF.GenericName(SF.Identifier(genericTypeName))
                 .WithTypeArgumentList(
-                    por.TypeArgumentList(
-                        por.SingletonSeparatedList<TypeSyntax>(
-                            por.IdentifierName(typeParameterName))));
+                    SF.TypeArgumentList(
+                        SF.SingletonSeparatedList<TypeSyntax>(
+                            SF.IdentifierName(typeParameterName))));
     }
 }

@@ -8,7 +8,7 @@ namespace JavaInterop.SourceGenerator.Common.Helpers
 {
     public static class MethodOverloadingHelpers
     {
-        const int _indentifierNameMaxByteLength = 1023; 
+        const int _identifierNameMaxByteLength = 1023; 
 
         public static string EncodeMethodName(string methodName, MethodParameterDto[] parameters)
         {
@@ -21,7 +21,7 @@ namespace JavaInterop.SourceGenerator.Common.Helpers
 
             var result = stringBuilder.ToString();
 
-            if (Encoding.Default.GetByteCount(result) <= _indentifierNameMaxByteLength)
+            if (Encoding.Default.GetByteCount(result) <= _identifierNameMaxByteLength)
             {
                 return result;
             }
