@@ -8,7 +8,7 @@ namespace JavaInterop.Tests;
 public class GeneratedProxyTests
 {
     [Fact]
-    public void J9_StaticProxyPrimitivesAndOverloads()
+    public void StaticProxyPrimitivesAndOverloads()
     {
         Assert.Equal(5, CalculatorProxy.Add(2, 3));
         Assert.Equal(1_000_000_000_005L, CalculatorProxy.Add(2L, 3L));
@@ -24,7 +24,7 @@ public class GeneratedProxyTests
     }
 
     [Fact]
-    public void J9_StaticProxyStringsObjectsAndArrays()
+    public void StaticProxyStringsObjectsAndArrays()
     {
         Assert.Equal("ab", CalculatorProxy.Concat("a", "b"));
         Assert.Null(CalculatorProxy.Concat(null, "b"));
@@ -40,7 +40,7 @@ public class GeneratedProxyTests
     }
 
     [Fact]
-    public void J10_InstanceProxiesConstructorsInheritanceAndReturnedObjects()
+    public void InstanceProxiesConstructorsInheritanceAndReturnedObjects()
     {
         var counter = CounterProxy.Create(10, "ten");
         Assert.Equal(12, counter.Increment(2));
@@ -60,7 +60,7 @@ public class GeneratedProxyTests
     }
 
     [Fact]
-    public void J11_InterfaceProxyIsWrappedByTheRuntimeClass()
+    public void InterfaceProxyIsWrappedByTheRuntimeClass()
     {
         var square = CalculatorProxy.MakeShape("square");
         Assert.IsType<SquareProxy>(square);

@@ -6,7 +6,7 @@ namespace JavaInterop.Tests;
 public class PanamaTests
 {
     [Fact]
-    public void J12_PrimitivesThroughUpcallStubs()
+    public void PrimitivesThroughUpcallStubs()
     {
         Assert.Equal(42, NativeMathProxy.Add(40, 2));
         Assert.Equal(9_000_000_000L, NativeMathProxy.Multiply(3_000_000_000L, 3));
@@ -14,7 +14,7 @@ public class PanamaTests
     }
 
     [Fact]
-    public void J12_StringsBothWays()
+    public void StringsBothWays()
     {
         Assert.Equal("Hello Zoë 日本 ✓", NativeMathProxy.Greet("Zoë 日本"));
         Assert.Equal("nobody", NativeMathProxy.Greet(null));
@@ -23,7 +23,7 @@ public class PanamaTests
     }
 
     [Fact]
-    public void J12_OptOutPanamaStaysOnJni()
+    public void OptOutPanamaStaysOnJni()
     {
         Assert.Equal("panama", NativeMathProxy.StackKind());
         Assert.Equal("jni", NativeMathProxy.StackKindThroughJni());

@@ -18,10 +18,10 @@ public class RuntimeTests
     private static JniValue[] Args(params JniValue[] values) => values;
 
     [Fact]
-    public void J1_SecondCreateFails() => Assert.Throws<JavaVMException>(() => JavaVM.Create());
+    public void SecondCreateFails() => Assert.Throws<JavaVMException>(() => JavaVM.Create());
 
     [Fact]
-    public void J1_BareMajorVersionFromJavaMinusVersion()
+    public void BareMajorVersionFromJavaMinusVersion()
     {
         var java = Path.Combine(Directory.CreateTempSubdirectory().FullName, "java");
         File.WriteAllText(java, "#!/bin/sh\necho 'openjdk version \"25\" 2025-09-16 LTS' >&2\n");
@@ -31,7 +31,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J2_StaticMethodsOfEveryPrimitiveType()
+    public void StaticMethodsOfEveryPrimitiveType()
     {
         Assert.False(_sample.CallStaticBooleanMethod(_sample.GetStaticMethodID("negate", "(Z)Z"), Args(new JniValue(true))));
         Assert.Equal((sbyte)-128, _sample.CallStaticByteMethod(_sample.GetStaticMethodID("incrementByte", "(B)B"), Args(new JniValue((byte)127))));
@@ -47,7 +47,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J2_InstanceMethodsOfEveryPrimitiveType_OnObjectFromInvokeCtor()
+    public void InstanceMethodsOfEveryPrimitiveType_OnObjectFromInvokeCtor()
     {
         var sample = _sample.InvokeCtor(_sample.GetMethodID("<init>", "(I)V"), Args(new JniValue(4)));
         Assert.Equal(6, sample.CallIntMethod(_sample.GetMethodID("addToCounter", "(I)I"), Args(new JniValue(2))));
@@ -63,7 +63,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J2_NonVirtualCallAndAssignability()
+    public void NonVirtualCallAndAssignability()
     {
         using var derivedType = new JavaType("runtimetests/Sample$Derived");
         var derived = derivedType.InvokeCtor(derivedType.GetMethodID("<init>", "()V"), Args());
@@ -75,7 +75,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J2_FieldsAndStaticFieldsGetAndSet()
+    public void FieldsAndStaticFieldsGetAndSet()
     {
         var sample = _sample.InvokeCtor(_sample.GetMethodID("<init>", "()V"), Args());
         sample.SetBoolField(_sample.GetFieldId("flag", "Z"), true);
@@ -106,7 +106,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J2_MissingClassMethodAndFieldThrowTheirExceptions()
+    public void MissingClassMethodAndFieldThrowTheirExceptions()
     {
         Assert.Throws<JniClassNotFoundException>(() => new JavaType("runtimetests/Missing"));
         var method = Assert.ThrowsAny<JavaInteropException>(() => _sample.GetMethodID("missing", "()V"));
@@ -120,7 +120,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J2_JavaExceptionSurfacesWithItsToString()
+    public void JavaExceptionSurfacesWithItsToString()
     {
         var fail = _sample.GetStaticMethodID("fail", "(Ljava/lang/String;)V");
         var ex = Assert.Throws<JavaInteropException>(() => _sample.CallStaticVoidMethod(fail, Args(JavaString.StringToJniValueLocal("broken"))));
@@ -130,7 +130,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J3_StringsBothWays()
+    public void StringsBothWays()
     {
         JavaLangStringProxy proxy = "Grüße ✓";
         Assert.Equal("GRÜSSE ✓", proxy.ToUpperCase().ToCSharpString());
@@ -145,7 +145,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J4_JavaLangObjectProxy()
+    public void JavaLangObjectsAllocatedComparedAndDisposed()
     {
         using var first = JavaLangObjectProxy.AllocateNewJavaLangObject();
         var second = JavaLangObjectProxy.AllocateNewJavaLangObject();
@@ -158,7 +158,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J5_BoxedValuesReadFromJava()
+    public void BoxedValuesReadFromJava()
     {
         T Boxed<T>(string name, string sig, JniValue arg) where T : JNI.Java.IJavaProxy<T>
             => _sample.CallStaticObjectMethod<T>(_sample.GetStaticMethodID(name, sig), Args(arg));
@@ -183,7 +183,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J6_PrimitiveArraysOfTheEightElementTypes()
+    public void PrimitiveArraysOfTheEightElementTypes()
     {
         AssertPrimitiveArrayRoundTrip(true, false, false);
         AssertPrimitiveArrayRoundTrip<sbyte>(-1, 2, 3);
@@ -196,7 +196,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J6_ArrayElementsLoadWriteBackAndErrors()
+    public void ArrayElementsLoadWriteBackAndErrors()
     {
         var array = new JavaPrimitiveArrayProxy<int>(new[] { 1, 2, 3 });
         var elements = array.LoadJavaArrayElements();
@@ -213,7 +213,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J7_ObjectArrays()
+    public void ObjectArrays()
     {
         var empty = new JavaObjectArrayProxy<JavaLangStringProxy>(2);
         Assert.Equal(2, empty.Lenght);
@@ -236,7 +236,7 @@ public class RuntimeTests
     }
 
     [Fact]
-    public void J8_NewThreadIsAttachedAndCallsJava()
+    public void NewThreadIsAttachedAndCallsJava()
     {
         string? result = null;
         Exception? error = null;
