@@ -1,4 +1,6 @@
 using System.Collections.Immutable;
+using System.Globalization;
+using JavaInterop.SourceGenerator.Common.Dtos;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 
@@ -128,6 +130,32 @@ public class GeneratorTests
         Assert.Contains("delegate* unmanaged<global::JavaInterop.Panama.PanamaString, global::JavaInterop.Panama.PanamaString>", generated);
         Assert.Contains("_javaType.CallStaticIntMethod(jnijni_I.Value, args)", generated);
         Assert.Contains("_javaType.CallStaticBooleanMethod(jniflag_Z.Value, args)", generated);
+    }
+
+    [Fact]
+    public void JavaPackageIsLowerCasedWhateverTheCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+        try
+        {
+            var (_, errors, generated) = Run("namespace Io.Demo { [JavaClassProxy] public static partial class CalcProxy { [JavaImport] public static partial int Add(int a, int b); } }");
+            Assert.Empty(errors);
+            Assert.Contains("\"io/demo/Calc\"", generated);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void EmptyAndMissingArraysAreEqualAndHashAlike()
+    {
+        Assert.Equal(default(EquatableArray<string>), EquatableArray<string>.Empty);
+        Assert.Equal(default(EquatableArray<string>).GetHashCode(), EquatableArray<string>.Empty.GetHashCode());
+        Assert.Equal(default(EquatableArrayOfValueTypes<int>), EquatableArrayOfValueTypes<int>.Empty);
+        Assert.Equal(default(EquatableArrayOfValueTypes<int>).GetHashCode(), EquatableArrayOfValueTypes<int>.Empty.GetHashCode());
     }
 
     [Theory]

@@ -247,7 +247,7 @@ namespace JavaInterop.SourceGenerator.Helpers
             }
 
             var lastIndexOfDot = result.LastIndexOf('.');
-            return result.Substring(0, lastIndexOfDot + 1).ToLower() + result.Substring(lastIndexOfDot + 1);
+            return result.Substring(0, lastIndexOfDot + 1).ToLowerInvariant() + result.Substring(lastIndexOfDot + 1);
         }
 
         private static ArrayTypeMetadata ResolvePrimitiveArrayMetadata(ITypeSymbol typeSymbol, int containedInDimensions = 0)

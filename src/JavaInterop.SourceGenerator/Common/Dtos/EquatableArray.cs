@@ -34,7 +34,7 @@ public readonly struct EquatableArray<T>(T[]? array) : IEquatable<EquatableArray
     {
         var local = array;  
         
-        if (local == null)
+        if (local == null || local.Length == 0)
         {
             return 0;
         }

@@ -45,7 +45,7 @@ public readonly struct EquatableArrayOfValueTypes<T>(T[]? array) : IEquatable<Eq
     {
         var local = array;  
         
-        if (local == null)
+        if (local == null || local.Length == 0)
         {
             return 0;
         }
