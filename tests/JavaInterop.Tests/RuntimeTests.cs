@@ -207,7 +207,8 @@ public class RuntimeTests
         Assert.Equal(new[] { 10, 2, 3 }, array.GetCopyOfArray());
         using (array.LoadJavaArrayElements()) { }
 
-        Assert.Throws<ArgumentOutOfRangeException>(() => array.SetRange(new[] { 1, 2 }, 2));
+        var outOfRange = Assert.Throws<ArgumentOutOfRangeException>(() => array.SetRange(new[] { 1, 2 }, 2));
+        Assert.StartsWith("Length of Java array is 3. Attempt to access indexes up to 3.", outOfRange.Message);
         Assert.Throws<ArgumentException>(() => new JavaPrimitiveArrayProxy<int>(-1));
         Assert.Throws<ArgumentException>(() => new JavaObjectArrayProxy<JavaLangStringProxy>(-1));
     }

@@ -95,7 +95,7 @@ public static partial class JavaVM
             _panamaEnabled = enablePanama;
             var paths = ResolvePathToJava(pathToJavaHome);
             AddEnvironmentPath(paths.JavaHome);
-            AddEnvironmentPath(paths.PathToJavaExecutable);
+            AddEnvironmentPath(Path.GetDirectoryName(paths.PathToJavaExecutable)!);
             AddEnvironmentPath(paths.PathToJvmLibraryDir);
             LoadJvmLibrary();
             if (javaClassPaths.Where(s => !string.IsNullOrEmpty(s)).ToArray().Length != javaClassPaths.Length)
@@ -183,7 +183,7 @@ public static partial class JavaVM
     ///<exception cref="JavaVMException">Thrown when call to java binary fails or version output could be determined due to one of the following reasons: </exception>
     private static Version GetJavaVersion(string pathToJavaExecutable)
     {
-        Process myProcess = new()
+        using Process myProcess = new()
         {
             StartInfo =
             {
@@ -303,11 +303,12 @@ public static partial class JavaVM
             initArgs.options[i].optionString = pointers[i];
             initArgs.options[i].extraInfo = 0;
         }
-        Dll.JNI_CreateJavaVM(out jvmNative, out jniEnvNative, &initArgs).ThrowOnError();
+        var result = Dll.JNI_CreateJavaVM(out jvmNative, out jniEnvNative, &initArgs);
         for(int i = 0; i < pointers.Length; i++)
         {
             Marshal.FreeHGlobal(pointers[i]);
         }
+        result.ThrowOnError();
     }
     private static void DetachCurrentThread(nint data)
     {

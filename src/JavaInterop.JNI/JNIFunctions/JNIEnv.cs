@@ -21,7 +21,7 @@ public partial class JNIEnv
 
     public bool DescribeExceptionIfOccurred()
     {
-        if (!ExceptionOccurred().IsDefault)
+        if (ExceptionCheck())
         {
             ExceptionDescribe();
             ExceptionClear();

@@ -118,7 +118,7 @@ public sealed class JavaPrimitiveArrayProxy<TElem> : JavaLangObjectProxy, IJavaP
     {
         if(startIndex + elements.Length > _arrayInstance.Length)
         {
-            throw new ArgumentOutOfRangeException(
+            throw new ArgumentOutOfRangeException(nameof(elements),
                 $"Length of Java array is {_arrayInstance.Length}. Attempt to access indexes up to {startIndex + elements.Length - 1}.");
         }
 
