@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using JavaInterop.Common.Exceptions;
 using JavaInterop.JNI.InvocationAPI;
+using JavaInterop.JNI.Java;
+using JavaInterop.JNI.Java.Proxies;
 using JavaInterop.JNI.JavaTypes;
 using JavaInterop.JNI.JNITypes;
 
@@ -25,9 +27,10 @@ public static class PanamaCallbackHelpers {
 	{
 		if (jni_buildPanamaStub.IsDefault)
 			jni_buildPanamaStub = _panamaCallbackHelpersType.GetStaticMethodID("buildPanamaStub", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)J");
-		var containingJavaTypeNameValue = JavaString.StringToJniValueLocal(containingJavaTypeName);
-		var methodNameValue = JavaString.StringToJniValueLocal(methodName);
-		var methodSignatureValue = JavaString.StringToJniValueLocal(methodSignature);
+		using JavaLangStringProxy containingJavaTypeNameString = new (containingJavaTypeName), methodNameString = new (methodName), methodSignatureString = new (methodSignature);
+		var containingJavaTypeNameValue = JavaProxyBase.ProxyToJniValue(containingJavaTypeNameString);
+		var methodNameValue = JavaProxyBase.ProxyToJniValue(methodNameString);
+		var methodSignatureValue = JavaProxyBase.ProxyToJniValue(methodSignatureString);
 		JniValue[] @__arguments = [containingJavaTypeNameValue, methodNameValue, methodSignatureValue];
 		return new PanamaStub (_panamaCallbackHelpersType.CallStaticLongMethod (jni_buildPanamaStub, @__arguments));
 	}
